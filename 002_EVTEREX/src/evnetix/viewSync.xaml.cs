@@ -1,0 +1,41 @@
+using Xamarin.Forms;
+using EVTEREX.ic_tabel;
+using EVTEREX.ic_class;
+using EVTEREX.ic_db;
+using PrivaLix.database;
+using static EVTEREX.ic_tabel.objListCheck;
+using EVTEREX.evnetixmodel;
+using static EVTEREX.evnetixmodel.Pagemodel_Holder;
+using PrivaLix.debug;
+using Xamarin.Essentials;
+using System.Net.NetworkInformation;
+
+
+using Permissions = Xamarin.Essentials.Permissions;
+
+
+
+using static SQLite.SQLite3;
+using static PrivaLix.construct.ConstructorHelper;
+using Xamarin.Forms.Xaml;
+using PrivaLix.debug;
+using Xamarin.Forms;
+using EVTEREX.evnetixmodel;
+using EVTEREX.ic_class;
+using PrivaLix.helper;
+
+namespace EVTEREX.evnetix
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class viewSync : ContentView
+	{
+		/// <summary>
+		/// Holds no logic: the label text is bound in XAML to the translator's Sync_Text entry, so
+		/// the message comes from the translator, not this class.
+		/// </summary>
+		public viewSync ()
+		{
+            InitializeComponent();
+        }
+    }
+}
