@@ -1,0 +1,176 @@
+// Stands in for Plugin.FirebasePushNotification.CrossFirebasePushNotification and its Current
+// (package Plugin.FirebasePushNotification): the device's push registration — its token, its topics
+// and the events of incoming messages. The token is made once (a GUID) and kept; when Token_File is
+// set it is kept in that file across starts. For the phone stand-in: Deliver_Data_Message raises
+// OnNotificationReceived, Refresh_Token makes a new token and raises OnTokenRefresh, Act_On_Notification
+// and Dismiss_Notification raise OnNotificationAction and OnNotificationDeleted.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace Plugin.FirebasePushNotification
+{
+    public static class CrossFirebasePushNotification
+    {
+        public static FirebasePushNotificationManager Current { get; } = new FirebasePushNotificationManager();
+    }
+
+    public class FirebasePushNotificationManager
+    {
+        /// <summary>The file that keeps the token across starts; null keeps it for this run only.</summary>
+        public static string Token_File { get; set; }
+
+        readonly object Gate = new object();
+        string token;
+        readonly List<string> Topics = new List<string>();
+        readonly List<IDictionary<string, object>> Shown_Notifications = new List<IDictionary<string, object>>();
+
+        public event FirebasePushNotificationTokenEventHandler OnTokenRefresh;
+        public event FirebasePushNotificationDataEventHandler OnNotificationReceived;
+        public event FirebasePushNotificationResponseEventHandler OnNotificationAction;
+        public event FirebasePushNotificationDataEventHandler OnNotificationDeleted;
+
+        /// <summary>This device's registration token, made on first use.</summary>
+        public string Token
+        {
+            get
+            {
+                lock (Gate)
+                {
+                    if (token == null)
+                    {
+                        if (Token_File != null && File.Exists(Token_File))
+                        {
+                            token = File.ReadAllText(Token_File).Trim();
+                        }
+                        if (string.IsNullOrEmpty(token))
+                        {
+                            Keep_Token(New_Token());
+                        }
+                    }
+                    return token;
+                }
+            }
+        }
+
+        static string New_Token() => Guid.NewGuid().ToString("N");
+
+        void Keep_Token(string new_token)
+        {
+            token = new_token;
+            if (Token_File != null)
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(Token_File)));
+                File.WriteAllText(Token_File, new_token);
+            }
+        }
+
+        /// <summary>The topics subscribed to, as a copy taken now.</summary>
+        public List<string> SubscribedTopics
+        {
+            get
+            {
+                lock (Gate)
+                {
+                    return Topics.ToList();
+                }
+            }
+        }
+
+        public void Subscribe(string topic)
+        {
+            lock (Gate)
+            {
+                if (!Topics.Contains(topic))
+                {
+                    Topics.Add(topic);
+                }
+            }
+        }
+
+        public void UnsubscribeAll()
+        {
+            lock (Gate)
+            {
+                Topics.Clear();
+            }
+        }
+
+        /// <summary>The notifications the push service put in the tray (by Show_Notification).</summary>
+        public IReadOnlyList<IDictionary<string, object>> Notifications
+        {
+            get
+            {
+                lock (Gate)
+                {
+                    return Shown_Notifications.ToList();
+                }
+            }
+        }
+
+        /// <summary>Takes all the push service's notifications out of the tray.</summary>
+        public void ClearAllNotifications()
+        {
+            lock (Gate)
+            {
+                Shown_Notifications.Clear();
+            }
+        }
+
+        /// <summary>
+        /// Delivers a data message to the app: raises OnNotificationReceived with the data. When
+        /// topic is given, only a device subscribed to it receives the message (returns false).
+        /// </summary>
+        public bool Deliver_Data_Message(IDictionary<string, object> data, string topic = null)
+        {
+            if (topic != null && !SubscribedTopics.Contains(topic))
+            {
+                return false;
+            }
+            OnNotificationReceived?.Invoke(this, new FirebasePushNotificationDataEventArgs(data));
+            return true;
+        }
+
+        /// <summary>Puts a notification message of the push service in the tray.</summary>
+        public void Show_Notification(IDictionary<string, object> data)
+        {
+            lock (Gate)
+            {
+                Shown_Notifications.Add(data);
+            }
+        }
+
+        /// <summary>Acts on a notification: raises OnNotificationAction (identifier: the action's ID, "" for a plain tap).</summary>
+        public void Act_On_Notification(IDictionary<string, object> data, string identifier)
+        {
+            lock (Gate)
+            {
+                Shown_Notifications.Remove(data);
+            }
+            OnNotificationAction?.Invoke(this, new FirebasePushNotificationResponseEventArgs(data, identifier ?? ""));
+        }
+
+        /// <summary>Swipes a notification away: it leaves the tray and OnNotificationDeleted is raised.</summary>
+        public void Dismiss_Notification(IDictionary<string, object> data)
+        {
+            lock (Gate)
+            {
+                Shown_Notifications.Remove(data);
+            }
+            OnNotificationDeleted?.Invoke(this, new FirebasePushNotificationDataEventArgs(data));
+        }
+
+        /// <summary>Replaces the token with a new one and raises OnTokenRefresh with it.</summary>
+        public string Refresh_Token()
+        {
+            string new_token = New_Token();
+            lock (Gate)
+            {
+                Keep_Token(new_token);
+            }
+            OnTokenRefresh?.Invoke(this, new FirebasePushNotificationTokenEventArgs(new_token));
+            return new_token;
+        }
+    }
+}

@@ -1,0 +1,42 @@
+// Stands in for the data types of Plugin.InAppBilling (package Plugin.InAppBilling): ItemType,
+// PurchaseState, InAppBillingPurchase, PurchaseError and InAppBillingPurchaseException — the members
+// the app uses and the ones the store stand-in answers with.
+using System;
+
+namespace Plugin.InAppBilling
+{
+    public enum ItemType
+    {
+        InAppPurchase,
+    }
+
+    public enum PurchaseState
+    {
+        Purchased,
+    }
+
+    public class InAppBillingPurchase
+    {
+        public string ProductId { get; set; }
+
+        public string PurchaseToken { get; set; }
+
+        public PurchaseState State { get; set; }
+    }
+
+    public enum PurchaseError
+    {
+        /// <summary>The store was called without a connection (ConnectAsync first).</summary>
+        ServiceUnavailable,
+    }
+
+    public class InAppBillingPurchaseException : Exception
+    {
+        public InAppBillingPurchaseException(PurchaseError error, string message) : base(message)
+        {
+            PurchaseError = error;
+        }
+
+        public PurchaseError PurchaseError { get; }
+    }
+}
