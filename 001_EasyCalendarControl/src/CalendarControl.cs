@@ -8,6 +8,7 @@ namespace EasyCalendarControl
     using System.Collections.Generic;
     using System.ComponentModel;
     using System.Globalization;
+    using System.Linq;
 
 
     //C: Control
@@ -646,6 +647,12 @@ namespace EasyCalendarControl
                 Console.WriteLine("CalendarControl CalendarDate " + this.Date.ToString() + " CreateDate dayOfMonth " + dayOfMonth.ToString());
 
 
+                // The week cells of the previous draw (grid rows 1 and below) go first, so a month
+                // with fewer rows shows no stale row of the month before.
+                foreach (View Old_Cell in Content_Grid.Children.Where(c => Grid.GetRow(c) > 0).ToList())
+                {
+                    Content_Grid.Children.Remove(Old_Cell);
+                }
                 CalendarControlModelMe.Day_Position_Dictonary.Clear();
                 for (var Week = 1; Week <= this.DrawLines; Week++)
                 {
