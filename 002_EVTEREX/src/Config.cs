@@ -76,6 +76,7 @@ namespace EVTEREX
 
                 // API
                 CoreConfig.API_URL = "https://appv2.product.example/1.0/";
+                if (!String.IsNullOrWhiteSpace(Environment.GetEnvironmentVariable("EVTEREX_API_URL"))) CoreConfig.API_URL = Environment.GetEnvironmentVariable("EVTEREX_API_URL");
                 CoreConfig.API_URL_Hash = "YOUR_API_URL_HASH";
 
                 // Languages
