@@ -26,6 +26,30 @@ namespace PrivaLix
             return PostJSONObjectToURL(urlstring, TmpParameter, true);
         }
         /// <summary>
+        /// Posts the form and returns the JSON object of the reply, never null (an empty dictionary
+        /// on any failure). To the app's own API it goes with the app's language, hash and login
+        /// (PostJSONObjectToURLShort); to any other address with the caller's fields only
+        /// (PostJSONObjectToURLSShort). With_Log adds a line with the page and the reply's Status.
+        /// </summary>
+        public static Dictionary<string, object> PostJSONObjectToURL(string urlString, Dictionary<string, string> postObject, bool With_Log = true)
+        {
+            string Page = postObject.ContainsKey("page") ? postObject["page"] : "";
+            Dictionary<string, object> Reply;
+            if (CoreConfig.API_URL != "" && urlString.Contains(CoreConfig.API_URL))
+            {
+                Reply = PostJSONObjectToURLShort(urlString, postObject);
+            }
+            else
+            {
+                Reply = PostJSONObjectToURLSShort(urlString, postObject) ?? new Dictionary<string, object>();
+            }
+            if (With_Log)
+            {
+                CoreLog.debug("CoreAPP_API PostJSONObjectToURL " + Page + " Status " + (Reply.ContainsKey("Status") ? Reply["Status"]?.ToString() : "none"));
+            }
+            return Reply;
+        }
+        /// <summary>
         /// Builds an application/x-www-form-urlencoded body; a null value is sent as an empty
         /// value, so the result is "key=".
         /// </summary>

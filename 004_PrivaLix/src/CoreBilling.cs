@@ -161,7 +161,7 @@ namespace PrivaLix
 				var connected = await billing.ConnectAsync(true);
 				if (!connected)
 				{
-					var result = CoreAlert.Dialog(PrivaLix.helper.Translator.Instance["Not_Connected"], PrivaLix.helper.Translator.Instance["Not_Connected_To_Store"]);
+					CoreAlert.Dialog(PrivaLix.helper.Translator.Instance["Not_Connected"], PrivaLix.helper.Translator.Instance["Not_Connected_To_Store"]);
 					return false;
 				}
 
@@ -235,7 +235,7 @@ namespace PrivaLix
 				var connected = await billing.ConnectAsync(true);
 				if (!connected)
 				{
-					var result = CoreAlert.Dialog(Translator.Instance["Not_Connected"], Translator.Instance["Not_Connected_To_Store"]);
+					CoreAlert.Dialog(Translator.Instance["Not_Connected"], Translator.Instance["Not_Connected_To_Store"]);
 					return false;
 				}
 

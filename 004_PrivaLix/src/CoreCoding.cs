@@ -39,6 +39,27 @@ namespace PrivaLix
         }
 
         /// <summary>
+        /// Turns a value out of parsed JSON (a JSON text, a JToken, or an object of another shape)
+        /// into T; a value that already is a T is returned as it is.
+        /// </summary>
+        public static T Convert<T>(object obj)
+        {
+            if (obj == null || obj is T)
+            {
+                return (T)obj;
+            }
+            if (obj is string Json_Text)
+            {
+                return JsonConvert.DeserializeObject<T>(Json_Text);
+            }
+            if (obj is Newtonsoft.Json.Linq.JToken Json_Token)
+            {
+                return Json_Token.ToObject<T>();
+            }
+            return JsonConvert.DeserializeObject<T>(JsonConvert.SerializeObject(obj));
+        }
+
+        /// <summary>
         /// A quick bracket check rejects plain values such as "5" before any parse. A null input
         /// throws at Trim.
         /// </summary>
@@ -79,7 +100,7 @@ namespace PrivaLix
             else
             {
                 var plainTextBytes = System.Text.Encoding.UTF8.GetBytes(plainText);
-                return Convert.ToBase64String(plainTextBytes);
+                return System.Convert.ToBase64String(plainTextBytes);
             }
         }
 
@@ -92,7 +113,7 @@ namespace PrivaLix
             else
             {
                 // Input that is not valid Base64 throws FormatException.
-                var base64EncodedBytes = Convert.FromBase64String(base64EncodedData);
+                var base64EncodedBytes = System.Convert.FromBase64String(base64EncodedData);
                 return System.Text.Encoding.UTF8.GetString(base64EncodedBytes);
             }
         }

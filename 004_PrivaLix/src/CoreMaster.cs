@@ -107,7 +107,7 @@ namespace PrivaLix
             {
                 // Only assemblies whose name ends with this suffix are listed, keyed by name; a
                 // duplicate name would make Add throw.
-                if (assemblies[i].GetName().Name.EndsWith("MIREREL"))
+                if (assemblies[i].GetName().Name.EndsWith("PrivaLix"))
                 {
                     result.Add(assemblies[i].GetName().Name, assemblies[i].GetName().Version.ToString());
                 }

@@ -5,8 +5,8 @@ using Plugin.LocalNotification;
 using Plugin.LocalNotification.AndroidOption;
 using System;
 using System.Collections.Generic;
-using static CoreDB;
-using static CoreRun;
+using static PrivaLix.CoreDB;
+using static PrivaLix.CoreRun;
 namespace PrivaLix
 {
     /// <summary>

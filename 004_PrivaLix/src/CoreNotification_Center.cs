@@ -4,8 +4,8 @@ using PrivaLix.viewmodel;
 using Plugin.FirebasePushNotification;
 using System;
 using System.Threading.Tasks;
-using static CorePreferences;
-using static CoreRun;
+using static PrivaLix.CorePreferences;
+using static PrivaLix.CoreRun;
 namespace PrivaLix
 {
     /// <summary>
@@ -171,7 +171,7 @@ namespace PrivaLix
             }
             catch (Exception ex)
             {
-                PrivaLix.debug.CoreExceptionHandler.SentryException(ex, BoolUseSpecialEvent: true);
+                PrivaLix.debug.CoreExceptionHandler.SentryException(ex, With_Error_Log: true);
             }
           
         }

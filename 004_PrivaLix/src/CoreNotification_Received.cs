@@ -6,7 +6,7 @@ using Plugin.FirebasePushNotification;
 using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
-using static CoreRun;
+using static PrivaLix.CoreRun;
 namespace PrivaLix
 {
     /// <summary>
@@ -48,7 +48,7 @@ namespace PrivaLix
                 }
                 catch (Exception ex)
                 {
-                    PrivaLix.debug.CoreExceptionHandler.SentryException(ex, BoolUseSpecialEvent: true);
+                    PrivaLix.debug.CoreExceptionHandler.SentryException(ex, With_Error_Log: true);
                 }
             }
             return Notification_Show;

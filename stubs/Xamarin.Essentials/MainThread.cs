@@ -4,7 +4,6 @@
 using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using Xamarin.Forms.Internals;
 
 namespace Xamarin.Essentials
 {
@@ -14,8 +13,15 @@ namespace Xamarin.Essentials
         {
             get
             {
-                IPlatformServices Services = Device.PlatformServices;
-                return Services == null || !Services.IsInvokeRequired;
+                try
+                {
+                    return !Device.PlatformServices.IsInvokeRequired;
+                }
+                catch (InvalidOperationException)
+                {
+                    // Forms.Init has not run: no platform, no other main thread.
+                    return true;
+                }
             }
         }
 
@@ -36,7 +42,7 @@ namespace Xamarin.Essentials
 
         public static Task InvokeOnMainThreadAsync(Action action)
         {
-            return InvokeOnMainThreadAsync<object>(() => { action(); return null; });
+            return InvokeOnMainThreadAsync<object>(new Func<object>(() => { action(); return null; }));
         }
 
         public static Task<T> InvokeOnMainThreadAsync<T>(Func<T> func)
@@ -58,7 +64,7 @@ namespace Xamarin.Essentials
 
         public static Task InvokeOnMainThreadAsync(Func<Task> funcTask)
         {
-            return InvokeOnMainThreadAsync<object>(async () => { await funcTask(); return null; });
+            return InvokeOnMainThreadAsync<object>(new Func<Task<object>>(async () => { await funcTask(); return null; }));
         }
 
         public static Task<T> InvokeOnMainThreadAsync<T>(Func<Task<T>> funcTask)

@@ -5,8 +5,6 @@ using Android.OS;
 using PrivaLix.ads;
 using PrivaLix.config;
 using PrivaLix.debug;
-using PrivaLix.functions;
-using PrivaLix.runtime;
 using PrivaLix.service;
 using Xamarin.Forms;
 

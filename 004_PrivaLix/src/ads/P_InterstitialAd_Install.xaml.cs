@@ -3,21 +3,12 @@ using PrivaLix.helper;
 
 using Xamarin.Forms.Xaml;
 using PrivaLix.debug;
-using static PrivaLix.ApplicationInfo;
 using Xamarin.Essentials;
-using PrivaLix.data;
 using Plugin.Iconize;
-using PrivaLix.sharing;
 using Plugin.InAppBilling;
 using Xamarin.Forms;
-using PrivaLix.settings;
-using PrivaLix.update;
-using PrivaLix.purchase;
-using PrivaLix.rate;
 using Newtonsoft.Json;
-using Annotation;
 using Forms9Patch;
-using PrivaLix.language;
 
 namespace PrivaLix.ads
 {

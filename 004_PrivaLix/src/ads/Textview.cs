@@ -1,5 +1,4 @@
 using PrivaLix.ads;
-using PrivaLix.core_model;
 using PrivaLix.debug;
 using PrivaLix.helper;
 using Newtonsoft.Json;

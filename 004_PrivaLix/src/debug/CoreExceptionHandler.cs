@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using PrivaLix.config;
 using PrivaLix.helper;
 using Sentry;
+using Sentry.Protocol;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
@@ -51,7 +52,7 @@ namespace PrivaLix.debug
 		            // Start Sentry
 		            using (SentrySdk.Init (o =>
 		            {
-			            o.Dsn         = CoreConfig.Sentry_DSN;
+			            o.Dsn         = CoreConfig.Sentry_Dsn(CoreConfig.Sentry_DSN);
 			            o.Debug       = true;
 			            o.Release     = CoreConfig.APP_Version.ToString();
 			            o.Environment = Environment;
@@ -132,7 +133,7 @@ namespace PrivaLix.debug
 	            // Start Sentry
 	            using (SentrySdk.Init (o =>
 	            {
-		            o.Dsn         = CoreDsn;
+		            o.Dsn         = CoreConfig.Sentry_Dsn(CoreDsn);
 		            o.Debug       = true;
 		            o.Release     = Assembly_List["PrivaLix"];
 		            o.Environment = Environment;

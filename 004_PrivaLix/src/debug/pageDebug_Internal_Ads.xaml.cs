@@ -6,7 +6,7 @@ using Xamarin.Forms.Xaml;
 using PrivaLix.pagemodel;
 using PrivaLix.config;
 using PrivaLix.ads;
-using CrossCoreAds;
+using static PrivaLix.CrossCoreAds;
 namespace PrivaLix.debug
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]

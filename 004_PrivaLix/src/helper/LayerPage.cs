@@ -4,6 +4,7 @@ using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Essentials;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using System.Threading.Tasks;
+using ScrollView = Xamarin.Forms.ScrollView;
 
 namespace PrivaLix.helper
 {

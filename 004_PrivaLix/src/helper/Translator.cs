@@ -21,6 +21,13 @@ namespace PrivaLix.helper
 			Text = text;
 		}
 
+		/// <summary>
+		/// For the XAML compiler, which sets Text after creating the extension.
+		/// </summary>
+		public TranslateExtension ()
+		{
+		}
+
 		public string Text { get; set; }
 
 		object IMarkupExtension.ProvideValue(IServiceProvider serviceProvider)

@@ -6,8 +6,6 @@ using Newtonsoft.Json;
 using PrivaLix.helper;
 using PrivaLix.debug;
 
-using PrivaLix.core_model;
-using PrivaLix.CustomEventArgs;
 
 namespace PrivaLix.interfaces
 {
@@ -50,7 +48,7 @@ namespace PrivaLix.interfaces
         /// </summary>
         /// <param name="adUnit">AdmobUnitId</param>
         /// <param name="options">Setup Options</param>
-        void LoadRewardedVideo(string adUnit,  AdmobRewardedAdOptions options = null);
+        void LoadRewardedVideo(string adUnit,  MTRewardedAdOptions options = null);
 
         /// <summary>
         /// Show rewarded video

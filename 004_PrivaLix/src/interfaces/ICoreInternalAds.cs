@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using PrivaLix.ads;
-using PrivaLix.core_model;
 using Newtonsoft.Json;
 using System.Threading.Tasks;
 using Xamarin.Forms;

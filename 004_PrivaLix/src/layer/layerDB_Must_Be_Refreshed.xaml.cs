@@ -1,7 +1,6 @@
 using PrivaLix.helper;
 using PrivaLix.debug;
 using PrivaLix.interfaces;
-using PrivaLix.services;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -5,9 +5,7 @@ using Xamarin.Forms.Xaml;
 using PrivaLix.debug;
 using PrivaLix.config;
 using PrivaLix.helper;
-using PrivaLix.section;
 using PrivaLix.manager;
-using PrivaLix.section.feed;
 
 namespace PrivaLix.layer
 {

@@ -1,7 +1,6 @@
 using System;
 using PrivaLix.config;
 using PrivaLix.debug;
-using PrivaLix.external;
 using PrivaLix.helper;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -72,7 +72,7 @@ namespace PrivaLix.manager
 
                             // Saved on the calling thread, so the timestamp can be written before
                             // the posted creation has actually run.
-                            CoreRun.Save("Notification_" + Notification_Type_In + "_Last_Sync_DateTime", CoreClock.DateTimeNow(CoreClock.Clock_Format_UTC));
+                            CoreRun.Save<DateTime>("Notification_" + Notification_Type_In + "_Last_Sync_DateTime", CoreClock.DateTimeNow(CoreClock.Clock_Format_UTC));
                         }
                     }
                     // Cleared once every creation has been posted, not once they have completed.
@@ -115,7 +115,7 @@ namespace PrivaLix.manager
 
                         DependencyService.Get<INotification_Manager>().Create_Type_Notification(Notification_Type_In, Notification_Interval);
 
-                        CoreRun.Save("Notification_" + Notification_Type_In + "_Last_Sync_DateTime", CoreClock.DateTimeNow(CoreClock.Clock_Format_UTC));
+                        CoreRun.Save<DateTime>("Notification_" + Notification_Type_In + "_Last_Sync_DateTime", CoreClock.DateTimeNow(CoreClock.Clock_Format_UTC));
                     }
 
                     Notification_Sync_Is_Running = false;
@@ -154,7 +154,7 @@ namespace PrivaLix.manager
                         // Create new Notifications
                         DependencyService.Get<INotification_Manager>().Create_Type_Notification(Notification_Type_In, Notification_Interval);
 
-                        CoreRun.Save("Notification_" + Notification_Type_In + "_Last_Sync_DateTime", CoreClock.DateTimeNow(CoreClock.Clock_Format_UTC));
+                        CoreRun.Save<DateTime>("Notification_" + Notification_Type_In + "_Last_Sync_DateTime", CoreClock.DateTimeNow(CoreClock.Clock_Format_UTC));
                     }
                 }
             }
@@ -177,7 +177,7 @@ namespace PrivaLix.manager
                     {
                         // DateTime.MinValue marks each type as never synced, so it is older than
                         // any real sync time.
-                        CoreRun.Save("Notification_" + Notification_Type_In + "_Last_Sync_DateTime", DateTime.MinValue);
+                        CoreRun.Save<DateTime>("Notification_" + Notification_Type_In + "_Last_Sync_DateTime", DateTime.MinValue);
                     }
                 }
 

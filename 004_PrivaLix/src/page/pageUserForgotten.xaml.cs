@@ -4,7 +4,7 @@ using Xamarin.Forms.Xaml;
 using PrivaLix.config;
 using PrivaLix.debug;
 using PrivaLix.helper;
-using CoreViewmodel;
+using static PrivaLix.CoreViewmodel;
 using Xamarin.Essentials;
 using System.Threading.Tasks;
 

@@ -38,7 +38,7 @@ namespace PrivaLix.viewmodel
         {
             get
             {
-                return PrivaLix.config.CoreRun.Get<String>("User_Login", null);
+                return PrivaLix.CoreRun.Get<String>("User_Login", null);
             }
         }
 
@@ -46,7 +46,7 @@ namespace PrivaLix.viewmodel
         {
             get
             {
-                String path = PrivaLix.config.CoreRun.Get<String>("Login_Cache_User_Picture_Path_Local", null);
+                String path = PrivaLix.CoreRun.Get<String>("Login_Cache_User_Picture_Path_Local", null);
 
                 // A null, empty or whitespace path falls back to the embedded default picture from
                 // the assembly that holds ImageResourceExtension.
@@ -69,7 +69,7 @@ namespace PrivaLix.viewmodel
                 // A new Command is built on each get. Its string parameter is ignored.
                 return new Command<String>((_ =>
                 {
-                    PrivaLix.helper.CoreMenu.Navigate_To("menu_user_login");
+                    PrivaLix.CoreMenu.Navigate_To("menu_user_login");
                 }));
             }
         }
@@ -80,7 +80,7 @@ namespace PrivaLix.viewmodel
             {
                 return new Command<String>((_ =>
                 {
-                    PrivaLix.helper.CoreMenu.Navigate_To("menu_user_self_edit");
+                    PrivaLix.CoreMenu.Navigate_To("menu_user_self_edit");
                 }));
             }
         }
