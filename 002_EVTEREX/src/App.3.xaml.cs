@@ -25,7 +25,6 @@ namespace EVTEREX
         /// </summary>
         public static CultureInfo CultureInfoDE = new CultureInfo("de-DE");
 
-        public static bool Show_Child_Missing_Case_Layer = false;
 
         public static int Next_Pay_Month = 0;
 

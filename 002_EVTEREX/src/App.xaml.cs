@@ -67,20 +67,6 @@ namespace EVTEREX
             Task.Run(async () => { PrivaLix.CoreUserSync.Check_Sync_Init(); });
         }
 
-        /// <summary>
-        /// Only an Iso_Code change reacts here. It triggers a full resync of user data and
-        /// notifications.
-        /// </summary>
-        private async void CoreRun_Instance_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
-        {
-            switch(e.PropertyName)
-            {
-                case "Iso_Code":
-                    Sync_User_And_Notification();
-                    break;
-            }
-        }
-
         private async void Sync_User_And_Notification()
         {
             await Task.Run(async () =>

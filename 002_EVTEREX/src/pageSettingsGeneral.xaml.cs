@@ -4,13 +4,9 @@ PrivaLix;
 using
 PrivaLix.debug;
 using
-PrivaLix.function;
-using
 PrivaLix.helper;
 using
 PrivaLix.layer;
-using
-PrivaLix.logic;
 using
 Xamarin.Forms;
 using Xamarin.Forms.Xaml;

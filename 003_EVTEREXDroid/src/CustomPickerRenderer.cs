@@ -12,7 +12,6 @@ using Java.Lang;
 using Java.Util;
 using EVTEREX;
 using EVTEREX.Droid;
-using EVTEREX.ic_custom;
 using EVTEREX.ic_helper;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;

@@ -1,22 +1,15 @@
-using CoreWSM;
-using CoreWSM.app.customer;
-using CoreWSM.config;
-using CoreWSM.core.offline;
-using CoreWSM.crud;
-using CoreWSM.debug;
-using CoreWSM.enums;
-using CoreWSM.helper;
-using CoreWSM.menu;
-using CoreWSM.message;
-using CoreWSM.push;
-using CoreWSM.socket;
+using PrivaLix;
+using PrivaLix.config;
+using PrivaLix.debug;
+using PrivaLix.helper;
 using Forms9Patch;
-using CoreWSM.viewmodel;
+using PrivaLix.viewmodel;
+using Plugin.FirebasePushNotification;
 using System;
 using System.Collections.Generic;
 using System.Text;
 using Xamarin.Forms;
-using static CoreWSM.CoreRun;
+using static PrivaLix.CoreRun;
 
 namespace EVTEREX.Droid
 {
@@ -26,7 +19,7 @@ namespace EVTEREX.Droid
         /// Only messages with a "data" entry are handled. That entry is a JSON string that needs
         /// "title", "message" and "payload"; a missing key throws and is reported to Sentry.
         /// </summary>
-        public static void Received(SwitchPushNotificationDataEventArgs p)
+        public static void Received(FirebasePushNotificationDataEventArgs p)
         {
             CoreLog.debugJSON("NotificationAction Received", p);
             if (p.Data.ContainsKey("data"))
@@ -109,7 +102,7 @@ namespace EVTEREX.Droid
                     {
                         // Backdates the last news update by ten days; if it is now the 20th, it
                         // saves the 10th.
-                        CoreRun.Save<DateTime>("News_Last_Update_DateTime", CoreClock.DateTimeNow(CoreClockFormat.DateTime).AddDays(-10));
+                        CoreRun.Save<DateTime>("News_Last_Update_DateTime", CoreClock.DateTimeNow(CoreClock.Clock_Format_UTC).AddDays(-10));
                         show = true;
                         // "Default" asks for the translated text; any other title or message is
                         // shown as sent.
@@ -129,7 +122,7 @@ namespace EVTEREX.Droid
                         CoreRun.Call_Stats("New_App_Notification");
                         // The action travels as Notification_Type, and vibration follows the saved
                         // setting.
-                        CoreNotification.Send(new NotificationWSM
+                        CoreNotification.Send(new NotificationB7
                         {
                             Channel_ID = channel_id,
                             Color = CorePushConfig.Notification_Color,

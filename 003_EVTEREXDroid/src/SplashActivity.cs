@@ -4,9 +4,8 @@ using Android.App;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;
-using CoreWSM;
-using CoreWSM.debug;
-using CoreWSM.settings;
+using PrivaLix;
+using PrivaLix.debug;
 using Xamarin.Essentials;
 using LaunchMode = Android.Content.PM.LaunchMode;
 
@@ -38,11 +37,11 @@ namespace EVTEREX.Droid
         {
             // Runs before anything else so the rest of startup sees the device marked as an
             // Android phone.
-            ic_appsys.Config.OverwriteMaster(CoreDevice.MobileAndroid);
+            EVTEREX.Config.OverwriteMaster(CoreDevice.Android);
 
             CorePerformance.Track("SplashActivity OnCreate", true);
             base.OnCreate(savedInstanceState);
-            NotificationCenter_Data = Intent.GetStringExtra(key: "Plugin.LocalNotification.RETURN_REQUEST");
+            NotificationCenter_Data = Intent.GetStringExtra(name: "Plugin.LocalNotification.RETURN_REQUEST");
             CorePerformance.Track("SplashActivity OnCreate", false);
         }
 
@@ -67,7 +66,7 @@ namespace EVTEREX.Droid
             // Null, empty or blank payloads are not forwarded, so MainActivity gets the extra only
             // after a notification launch.
             if (!String.IsNullOrWhiteSpace(NotificationCenter_Data))
-                intent.PutExtra(key: "Plugin.LocalNotification.RETURN_REQUEST", value: NotificationCenter_Data);
+                intent.PutExtra(name: "Plugin.LocalNotification.RETURN_REQUEST", value: NotificationCenter_Data);
             StartActivity(intent);
             CorePerformance.Track("SplashActivity AppStartup", false);
         }

@@ -10,6 +10,7 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(PrivaLix.AdsBanner), typeof(PrivaLix.AdsBannerRenderer))]
 
 namespace PrivaLix
 {

@@ -43,6 +43,7 @@ namespace PrivaLix
             {
                 Reply = PostJSONObjectToURLSShort(urlString, postObject) ?? new Dictionary<string, object>();
             }
+            if (Reply.ContainsKey("Reason") && Reply["Reason"].ToString().StartsWith("Error_")) CoreAlert.Dialog(Translator.Instance["Error"], Translator.Instance[Reply["Reason"].ToString()]);
             if (With_Log)
             {
                 CoreLog.debug("CoreAPP_API PostJSONObjectToURL " + Page + " Status " + (Reply.ContainsKey("Status") ? Reply["Status"]?.ToString() : "none"));

@@ -112,7 +112,7 @@ namespace PrivaLix
                 lock (DB_Lock)
                 {
                     DB_Connection?.Close();
-                    DB_Connection = new SQLiteConnection(DB_Path, SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create | SQLiteOpenFlags.FullMutex);
+                    DB_Connection = new SQLiteConnection(DB_Path, SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create | SQLiteOpenFlags.FullMutex, storeDateTimeAsTicks: false);
                 }
 
                 // A file that SQLite cannot read as a database asks the user for the repair.

@@ -59,7 +59,7 @@ namespace PrivaLix
                         Notification_List_DateTime_Local = NotificationB7_Data.SendTime,
                         Notification_List_Android_Channel_ID = NotificationB7_Data.Channel_ID,
                         Notification_List_Android_Color = NotificationB7_Data.Color,
-                        Notification_List_Android_LED_Color = NotificationB7_Data.Color,
+                        Notification_List_Android_LED_Color = NotificationB7_Data.LED_Color,
                         Notification_List_Android_Icon_Name = NotificationB7_Data.Icon,
                     });
                 }
@@ -93,7 +93,7 @@ namespace PrivaLix
                     request.Android = new AndroidOptionsBuilder()
                         .WithChannelId(NotificationB7_Data.Channel_ID)
                         .WithColor(NotificationB7_Data.Color)
-                        .WithLedColor(NotificationB7_Data.Color)
+                        .WithLedColor(NotificationB7_Data.LED_Color)
                         .WithIconSmallName(new AndroidIcon(NotificationB7_Data.Icon))
                         .WithVibrationPattern(vibratePattern)
                         .Build();

@@ -31,7 +31,7 @@ namespace PrivaLix
 
                 // The raw referrer is saved before parsing, including null when the extra is
                 // missing.
-                CoreRun.Save("App_Referral", referrer);
+                CoreRun.Save<string>("App_Referral", referrer);
                 CoreLog.debug("CoreReferrerReceiver install referrer found " + referrer);
 
                 if (referrer != null)
@@ -60,31 +60,31 @@ namespace PrivaLix
                                         // "apps.facebook.com" is stored shortened to "FB".
                                         if (campaignValue.Equals("apps.facebook.com")) campaignValue = "FB";
 
-                                        CoreRun.Save("Tracking_utm_source", campaignValue);
+                                        CoreRun.Save<string>("Tracking_utm_source", campaignValue);
 
                                         // continue moves on to the next pair; keys not listed in
                                         // the switch are dropped.
                                         continue;
                                     case "utm_medium":
-                                        CoreRun.Save("Tracking_utm_medium", campaignValue);
+                                        CoreRun.Save<string>("Tracking_utm_medium", campaignValue);
                                         continue;
                                     case "utm_term":
-                                        CoreRun.Save("Tracking_utm_term", campaignValue);
+                                        CoreRun.Save<string>("Tracking_utm_term", campaignValue);
                                         continue;
                                     case "utm_content":
-                                        CoreRun.Save("Tracking_utm_content", campaignValue);
+                                        CoreRun.Save<string>("Tracking_utm_content", campaignValue);
                                         continue;
                                     case "utm_campaign":
-                                        CoreRun.Save("Tracking_utm_campaign", campaignValue);
+                                        CoreRun.Save<string>("Tracking_utm_campaign", campaignValue);
                                         continue;
                                     case "campaigntype":
-                                        CoreRun.Save("Tracking_campaigntype", campaignValue);
+                                        CoreRun.Save<string>("Tracking_campaigntype", campaignValue);
                                         continue;
                                     case "network":
-                                        CoreRun.Save("Tracking_network", campaignValue);
+                                        CoreRun.Save<string>("Tracking_network", campaignValue);
                                         continue;
                                     case "campaignid":
-                                        CoreRun.Save("Tracking_campaignid", campaignValue);
+                                        CoreRun.Save<string>("Tracking_campaignid", campaignValue);
                                         continue;
                                 }
                             }
@@ -96,11 +96,11 @@ namespace PrivaLix
                         if (CoreRun.Get<string>("Tracking_utm_source").Equals("google-play") &&
                             CoreRun.Get<string>("Tracking_utm_medium").Equals("organic"))
                         {
-                            CoreRun.Save("Counter_Sub", "google-play-organic");
+                            CoreRun.Save<string>("Counter_Sub", "google-play-organic");
                         }
                         else
                         {
-                            CoreRun.Save("Counter_Sub", CoreRun.Get<string>("Tracking_utm_source"));
+                            CoreRun.Save<string>("Counter_Sub", CoreRun.Get<string>("Tracking_utm_source"));
                         }
                     }
                 }

@@ -16,18 +16,9 @@ namespace PrivaLix
 
         public static bool Screenshot_Is_Running { get; private set; } = false;
 
-        public static string Screenshot_Preset { get; private set; } = "";
-
-        /// <summary>
-        /// Continue where the last run stopped (its language) instead of starting over.
-        /// </summary>
-        public static bool Screenshot_Resume_Progress { get; private set; } = false;
-
         public static void Screenshot_Prepare(string Preset, bool Resume_Progress)
         {
             CoreLog.debug("CoreScreenshot Screenshot_Prepare " + Preset + " resume " + Resume_Progress);
-            Screenshot_Preset = Preset;
-            Screenshot_Resume_Progress = Resume_Progress;
             Screenshot_Is_Running = true;
             CoreRun.Screenshot_Modus = true;
         }

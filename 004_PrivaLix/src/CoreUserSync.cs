@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Xamarin.Essentials;
 
@@ -65,6 +66,82 @@ namespace PrivaLix
             // DateTime.MinValue is older than any edit time, so after this reset every cached key
             // counts as changed.
             CoreRun.Save<DateTime>("User_Last_Sync_DateTime",DateTime.MinValue);
+        }
+
+        /// <summary>
+        /// Posts the caller's tables (e.g. Child_List_From_DB) with the user's changed settings and
+        /// picture rows to the backend (page user_sync) and returns its reply; settings and pictures
+        /// of the reply are applied here, the caller's tables by the caller. A sync asked for while
+        /// one runs returns an empty reply and is done once more after the running one.
+        /// </summary>
+        public static Dictionary<string,object> Start_To_Sync(Dictionary<string,string> Tables_For_API, bool Send_User_Content_To_API)
+        {
+            Dictionary<string,object> Return_Dictionary = new Dictionary<string, object>();
+            if (User_Sync_Is_Running){
+                User_Sync_Must_Sync_After_Run = true;
+                return Return_Dictionary;
+            }
+            User_Sync_Is_Running = true;
+            CoreLog.debug("UserB7 CoreUserSync Start_To_Sync start");
+            try {
+                // The start time becomes the last sync time, so a change made while this sync runs
+                // is sent by the next one.
+                DateTime Sync_DateTime = CoreClock.DateTimeNow(CoreClock.Clock_Format_UTC);
+                DateTime Last_Sync_DateTime = Get_Last_DateTime();
+                List<table_picture_list> Picture_List_For_API = new List<table_picture_list>();
+
+                Dictionary<string,string> FORM_POST_Data = new Dictionary<string, string>(Tables_For_API);
+                FORM_POST_Data["page"] = "user_sync";
+                if (Send_User_Content_To_API){
+                    FORM_POST_Data["App_Cache_List"] = CoreCoding.SerializeToJson(Get_User_App_Cache_List_To_Sync());
+                    Picture_List_For_API = CoreDB.Query<table_picture_list>("select * from picture_list where Picture_Insert_DateTime>=? or Picture_Last_Update_DateTime>=? or Picture_Last_Server_Sync_DateTime=?", Last_Sync_DateTime, Last_Sync_DateTime, DateTime.MinValue);
+                    if (Picture_List_For_API.Count > 0){
+                        FORM_POST_Data["Picture_List_From_DB"] = CoreCoding.SerializeToJson(Picture_List_For_API);
+                    }
+                }
+                Return_Dictionary = CoreAPP_API.PostJSONObjectToURL(PrivaLix.config.CoreConfig.API_URL, FORM_POST_Data);
+
+                if (Return_Dictionary.ContainsKey("Status") && Return_Dictionary["Status"].ToString() == "1"){
+                    if (Return_Dictionary.ContainsKey("App_Cache_List_Return")){
+                        Save_User_App_Cache_From_Sync(((JObject)Return_Dictionary["App_Cache_List_Return"]).ToObject<Dictionary<string,object>>());
+                    }
+                    if (Return_Dictionary.ContainsKey("Picture_List_Delete_ID_Return")){
+                        foreach (int Picture_Delete_ID in ((JArray)Return_Dictionary["Picture_List_Delete_ID_Return"]).ToObject<List<int>>()){
+                            CoreDB.Execute("delete from picture_list where Picture_ID=?", Picture_Delete_ID);
+                        }
+                    }
+                    List<table_picture_list> Picture_List_To_Get = new List<table_picture_list>();
+                    if (Return_Dictionary.ContainsKey("Picture_List_From_DB_Return")){
+                        foreach (table_picture_list Picture_Item in ((JArray)Return_Dictionary["Picture_List_From_DB_Return"]).ToObject<List<table_picture_list>>()){
+                            if (CoreDB.Query<table_picture_list>("select * from picture_list where Picture_ID=?", Picture_Item.Picture_ID).Count > 0){
+                                CoreDB.Update(Picture_Item);
+                            } else {
+                                CoreDB.InsertOrReplace(Picture_Item);
+                            }
+                            if (!CorePictureHelper.Picture_Exist(Picture_Item.Picture_Path_Local)){
+                                Picture_List_To_Get.Add(Picture_Item);
+                            }
+                        }
+                    }
+                    // Files go up after the rows are stored, so a failed upload's retry mark stays.
+                    foreach (table_picture_list Picture_Item in Picture_List_For_API){
+                        if (Picture_Item.Picture_Status_For_Server == "Active" && CorePictureHelper.Picture_Exist(Picture_Item.Picture_Path_Local)){
+                            Upload_Picture_To_API(Picture_Item);
+                        }
+                    }
+                    Get_Pictures_From_API(Picture_List_To_Get);
+
+                    CoreRun.Save<DateTime>("User_Last_Sync_DateTime", Sync_DateTime);
+                }
+            } catch (Exception Core_Exception){
+                CoreExceptionHandler.SentryCoreB7Exception(Core_Exception);
+            }
+            User_Sync_Is_Running = false;
+            if (User_Sync_Must_Sync_After_Run){
+                User_Sync_Must_Sync_After_Run = false;
+                System.Threading.Tasks.Task.Run(() => DependencyService.Get<IUser_Manager>().Sync_User_Data(true));
+            }
+            return Return_Dictionary;
         }
 
         /// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Threading.Tasks;
 using PrivaLix.debug;
+using PrivaLix.DorroVo;
 using PrivaLix.interfaces;
 using SixLabors.ImageSharp;
 using SixLabors.ImageSharp.Formats;
@@ -19,8 +20,13 @@ namespace PrivaLix
     {
         public Task<string> Crop(CropSettings settings, string imageFilePath)
         {
-            return Task.Run(() =>
+            // The crop's result comes back through CropperEvents, as the cropper activity's result
+            // does on a phone (Droid.OnActivityResult); here ImageSharp does the cropper's work.
+            Task<string> Crop_Result = CropperEvents.Instance.Wait_For_Result();
+            Task.Run(() =>
             {
+              try
+              {
                 using (Image Picture = Image.Load(imageFilePath, out IImageFormat Format))
                 {
                     int Ratio_X = settings.AspectRatioX > 0 ? settings.AspectRatioX : Picture.Width;
@@ -41,9 +47,15 @@ namespace PrivaLix
                         Picture.Save(Cropped_File, Format);
                     }
                     CoreLog.debug("PictureServiceImplementation Crop " + imageFilePath + " to " + Width + "x" + Height);
-                    return Cropped_Path;
+                    CropperEvents.Instance.SetSuccess(Cropped_Path);
                 }
+              }
+              catch (Exception ex)
+              {
+                  CropperEvents.Instance.SetFailure(ex);
+              }
             });
+            return Crop_Result;
         }
 
         /// <summary>

@@ -188,15 +188,17 @@ namespace StubServer
 
         /// <summary>
         /// One in-house ad of Ads_Type (Banner, Interstitial, Textlink) for Placement_ID: the one
-        /// shown least so far, so the ads take turns. Its fields stand at the top of the reply.
+        /// shown least so far, so the ads take turns; Ads_ID above 0 asks for that ad (its number
+        /// in Ad_List, from 1) if it is of that type. Its fields stand at the top of the reply.
         /// </summary>
         JObject Page_Ads(ApiRequest Request)
         {
             string Ads_Type = Request.Get("Ads_Type") ?? "";
             string Placement_ID = Request.Get("Placement_ID") ?? "";
+            int.TryParse(Request.Get("Ads_ID"), out int Ads_ID);
             ApiAd Ad = Data.Ad_List
-                .Where(a => string.Equals(a.Ads_Type, Ads_Type, StringComparison.OrdinalIgnoreCase)
-                            && (string.IsNullOrEmpty(a.Placement_ID) || a.Placement_ID == Placement_ID))
+                .Where((a, Index) => string.Equals(a.Ads_Type, Ads_Type, StringComparison.OrdinalIgnoreCase)
+                            && (Ads_ID > 0 ? Index + 1 == Ads_ID : string.IsNullOrEmpty(a.Placement_ID) || a.Placement_ID == Placement_ID))
                 .OrderBy(a => a.Impression_Count)
                 .FirstOrDefault();
             if (Ad == null)

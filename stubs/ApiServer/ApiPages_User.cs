@@ -1,6 +1,7 @@
 // Stand-in for the app's backend (CoreConfig.API_URL): the user pages that PrivaLix.CoreUserMaster
 // and Pagemodel_User_Self_Edit post (user_add, login, user_forgot_*, user_data_edit,
 // user_password_edit, user_delete). Passwords arrive Base64 encoded (CoreCoding.Base64Encode).
+// A refusal's Reason is one of the app's own message keys (Error_..., PrivaLix LangResources), which the app shows.
 using System;
 using System.Linq;
 using System.Net;
@@ -24,7 +25,7 @@ namespace StubServer
             ApiUser User = Logged_In_User(Request);
             if (User == null)
             {
-                return Fail("User_Login_Invalid");
+                return Fail("Error_User_Is_Not_Logged_In");
             }
             return User_Page(Request, User);
         }
@@ -53,31 +54,31 @@ namespace StubServer
 
             if (Login == "")
             {
-                return Fail("User_Login_Empty");
+                return Fail("Error_User_Login_Missing");
             }
             if (Find_User_By_Login(Login) != null)
             {
-                return Fail("User_Login_Exists");
+                return Fail("Error_User_Login_Used");
             }
             if (!Mail_Pattern.IsMatch(Mail))
             {
-                return Fail("User_Mail_Invalid");
+                return Fail(Mail == "" ? "Error_User_Mail_Missing" : "Error_User_Mail_Wrong_Format");
             }
             if (Find_User_By_Mail(Mail) != null)
             {
-                return Fail("User_Mail_Exists");
+                return Fail("Error_User_Mail_Used");
             }
             if (Password1 == "")
             {
-                return Fail("User_Password_Empty");
+                return Fail("Error_User_Password_Missing");
             }
             if (Password1 != Password2)
             {
-                return Fail("User_Password_Not_Equal");
+                return Fail("Error_User_Password_Not_The_Same");
             }
             if (Request.Get("agb") != "1")
             {
-                return Fail("User_AGB_Not_Accepted");
+                return Fail("Error_Conditions_No_Accepted");
             }
 
             var User = new ApiUser
@@ -103,17 +104,25 @@ namespace StubServer
         {
             string Login = (Request.Get("User_Login") ?? "").Trim();
             string Password = Decode_Password(Request.Get("User_Password"));
-            ApiUser User = Find_User_By_Login(Login) ?? Find_User_By_Mail(Login);
-            if (User == null || Password == "")
+            if (Login == "")
             {
-                return Fail("User_Login_Wrong");
+                return Fail("Error_User_Login_Missing");
+            }
+            if (Password == "")
+            {
+                return Fail("Error_User_Password_Missing");
+            }
+            ApiUser User = Find_User_By_Login(Login) ?? Find_User_By_Mail(Login);
+            if (User == null)
+            {
+                return Fail("Error_User_Login_Password_Combination_Unknown");
             }
             if (!Password_Matches(Password, User.User_Password_Hash, User.User_Password_Salt))
             {
                 // The password from user_forgot_password becomes the password once it is used.
                 if (User.User_Password_Reset_Hash == null || !Password_Matches(Password, User.User_Password_Reset_Hash, User.User_Password_Reset_Salt))
                 {
-                    return Fail("User_Login_Wrong");
+                    return Fail("Error_User_Login_Password_Combination_Unknown");
                 }
                 Set_Password(User, Password);
             }
@@ -145,7 +154,7 @@ namespace StubServer
             ApiUser User = Find_User_By_Mail((Request.Get("User_Mail") ?? "").Trim());
             if (User == null)
             {
-                return Fail("User_Not_Found");
+                return Fail("Error_User_Login_Unknown");
             }
             Send_Mail(User.User_Mail, "Your login", "Your login name is: " + User.User_Login);
             return Ok();
@@ -156,7 +165,7 @@ namespace StubServer
             ApiUser User = Find_User_For_Forgot(Request);
             if (User == null)
             {
-                return Fail("User_Not_Found");
+                return Fail("Error_User_Login_Unknown");
             }
             // The old password keeps working until the new one is used.
             string New_Password = New_Code(10);
@@ -171,11 +180,11 @@ namespace StubServer
             ApiUser User = Find_User_For_Forgot(Request);
             if (User == null)
             {
-                return Fail("User_Not_Found");
+                return Fail("Error_User_Login_Unknown");
             }
             if (User.User_Active)
             {
-                return Fail("User_Already_Active");
+                return Fail("Error_User_Is_Active");
             }
             Send_Activation_Mail(User);
             return Ok();
@@ -202,12 +211,12 @@ namespace StubServer
             string Mail = (Request.Get("User_Mail") ?? "").Trim();
             if (!Mail_Pattern.IsMatch(Mail))
             {
-                return Fail("User_Mail_Invalid");
+                return Fail(Mail == "" ? "Error_User_Mail_Missing" : "Error_User_Mail_Wrong_Format");
             }
             ApiUser Mail_Owner = Find_User_By_Mail(Mail);
             if (Mail_Owner != null && Mail_Owner != User)
             {
-                return Fail("User_Mail_Exists");
+                return Fail("Error_User_Mail_Used");
             }
             User.User_Mail = Mail;
             User.System_App_Cache_List["Login_Cache_User_Mail"] = Mail;
@@ -228,15 +237,15 @@ namespace StubServer
             string Password2 = Decode_Password(Request.Get("User_Password2"));
             if (!Password_Matches(Password_Old, User.User_Password_Hash, User.User_Password_Salt))
             {
-                return Fail("User_Password_Old_Wrong");
+                return Fail("Error_User_Login_Password_Combination_Unknown");
             }
             if (Password1 == "")
             {
-                return Fail("User_Password_Empty");
+                return Fail("Error_User_Password_Missing");
             }
             if (Password1 != Password2)
             {
-                return Fail("User_Password_Not_Equal");
+                return Fail("Error_User_Password_Not_The_Same");
             }
             Set_Password(User, Password1);
             return Ok();

@@ -1,5 +1,4 @@
 using PrivaLix.helper;
-using EVTEREX.ic_elements;
 using EVTEREX.ic_helper;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -7,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace EVTEREX.evnetix
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class pageChild : ContentPage
     {
         /// <summary>
@@ -21,9 +19,9 @@ namespace EVTEREX.evnetix
             return new DataTemplate(() =>
             {
                 var tapGestureRecognizer = new TapGestureRecognizer();
-                // Tap handling goes through root.OnChildSelected; the tapped StackLayout carries
+                // Tap handling goes through the page's OnChildSelected; the tapped StackLayout carries
                 // the item's BindingContext, which is what identifies the selected child.
-                tapGestureRecognizer.Tapped += root.OnChildSelected;
+                tapGestureRecognizer.Tapped += OnChildSelected;
 
                 var childBox = new StackLayout();
 
@@ -31,7 +29,7 @@ namespace EVTEREX.evnetix
                 // the separator line, selects the child.
                 childBox.GestureRecognizers.Add(tapGestureRecognizer);
 
-                var lblChildName = new Label { TextColor = (Color) Application.Current.Resources["colorGreen"], FontAttributes = (FontAttributes)new FontAttributesConverter().ConvertFromInvariantString("Bold"), HorizontalOptions = LayoutOptions.FillAndExpand, FontSize = (double)Application.Current.Resources["BaseFontSize"] };
+                var lblChildName = new Label { TextColor = (Color) Application.Current.Resources["colorGreen"], FontAttributes = (FontAttributes)new FontAttributesConverter().ConvertFromInvariantString("Bold"), HorizontalOptions = LayoutOptions.FillAndExpand, FontSize = (double)(OnIdiom<double>)Application.Current.Resources["BaseFontSize"] };
                 lblChildName.SetBinding (Label.TextProperty, "Child_Name");
                 childBox.Children.Add(lblChildName);
 
@@ -40,18 +38,18 @@ namespace EVTEREX.evnetix
                 gridInfo.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("60*") });
                 gridInfo.RowDefinitions.Add(new RowDefinition { Height = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("Auto") });
                 gridInfo.RowDefinitions.Add(new RowDefinition { Height = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("Auto") });
-                var lblBirthday = new Label { TextColor = (Color) Application.Current.Resources["TextColor"], FontSize = (double)Application.Current.Resources["BaseFontSize"] };
+                var lblBirthday = new Label { TextColor = (Color) Application.Current.Resources["TextColor"], FontSize = (double)(OnIdiom<double>)Application.Current.Resources["BaseFontSize"] };
                 // Caption texts bind to the Translator instance by indexer key, so they follow
                 // language changes; the values beside them bind to the item's own properties.
                 lblBirthday.SetBinding(Label.TextProperty, new Binding("[Birthday]", source: PrivaLix.helper.Translator.Instance));
                 // Grid.Children.Add(view, column, row): column 0 holds the caption, column 1 the
                 // value, sharing width 40:60.
                 gridInfo.Children.Add(lblBirthday, 0, 0);
-                var lblBirthdayDate = new Label { TextColor = (Color)Application.Current.Resources["TextColor"], FontSize = (double)Application.Current.Resources["BaseFontSize"], HorizontalOptions=LayoutOptions.EndAndExpand };
+                var lblBirthdayDate = new Label { TextColor = (Color)Application.Current.Resources["TextColor"], FontSize = (double)(OnIdiom<double>)Application.Current.Resources["BaseFontSize"], HorizontalOptions=LayoutOptions.EndAndExpand };
                 lblBirthdayDate.SetBinding(Label.TextProperty, "Child_Birth_Text");
                 gridInfo.Children.Add(lblBirthdayDate, 1, 0);
 
-                var lblZodiac = new Label { TextColor = (Color)Application.Current.Resources["TextColor"], FontSize = (double)Application.Current.Resources["BaseFontSize"] };
+                var lblZodiac = new Label { TextColor = (Color)Application.Current.Resources["TextColor"], FontSize = (double)(OnIdiom<double>)Application.Current.Resources["BaseFontSize"] };
                 lblZodiac.SetBinding(Label.TextProperty, new Binding("[Zodiac]", source: PrivaLix.helper.Translator.Instance));
                 gridInfo.Children.Add(lblZodiac, 0, 1);
 
@@ -60,13 +58,13 @@ namespace EVTEREX.evnetix
                 var zodiacBoxView = new Frame { BackgroundColor = Color.FromRgb(242, 73, 73), HasShadow = false, CornerRadius = 3, Padding=4, HorizontalOptions = LayoutOptions.EndAndExpand };
                 
                 var zodiacStack = new StackLayout { Orientation=StackOrientation.Horizontal, Padding = new Thickness(0) };
-                var zodiacView = new Plugin.Iconize.IconImage { HeightRequest = (double)Application.Current.Resources["IconWidthHeightZodiac"], WidthRequest = (double)Application.Current.Resources["IconWidthHeightZodiac"], IconColor = Color.FromRgb(242, 242, 242), VerticalOptions = LayoutOptions.CenterAndExpand };
+                var zodiacView = new Plugin.Iconize.IconImage { HeightRequest = (double)(OnIdiom<double>)Application.Current.Resources["IconWidthHeightZodiac"], WidthRequest = (double)(OnIdiom<double>)Application.Current.Resources["IconWidthHeightZodiac"], IconColor = Color.FromRgb(242, 242, 242), VerticalOptions = LayoutOptions.CenterAndExpand };
                 zodiacView.SetBinding(Plugin.Iconize.IconImage.IconProperty, "Child_Birthday_Zodiac_Icon");
                 zodiacStack.Children.Add(zodiacView);
                 // This reads the resource key "BaseFontSize---" as written; a missing key throws
-                // KeyNotFoundException and the cast requires a double, so the resource must exist
+                // KeyNotFoundException and the cast requires an OnIdiom<double>, so the resource must exist
                 // with that exact name.
-                var lblZodiacViewName = new Label { FontSize = (double)Application.Current.Resources["BaseFontSize---"], TextColor = Color.FromRgb(242, 242, 242), FontAttributes = (FontAttributes)new FontAttributesConverter().ConvertFromInvariantString("Bold"), VerticalOptions = LayoutOptions.CenterAndExpand };
+                var lblZodiacViewName = new Label { FontSize = (double)(OnIdiom<double>)Application.Current.Resources["BaseFontSize---"], TextColor = Color.FromRgb(242, 242, 242), FontAttributes = (FontAttributes)new FontAttributesConverter().ConvertFromInvariantString("Bold"), VerticalOptions = LayoutOptions.CenterAndExpand };
                 lblZodiacViewName.SetBinding(Label.TextProperty, "Child_Birthday_Zodiac");
                 zodiacStack.Children.Add(lblZodiacViewName);
                 zodiacBoxView.Content = zodiacStack;
@@ -82,12 +80,12 @@ namespace EVTEREX.evnetix
                 caseGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("40*") });
                 caseGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("60*") });
                 caseGrid.RowDefinitions.Add(new RowDefinition { Height = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("Auto") });
-                var lblCase = new Label { TextColor = (Color)Application.Current.Resources["TextColor"], FontSize = (double)Application.Current.Resources["BaseFontSize"] };
+                var lblCase = new Label { TextColor = (Color)Application.Current.Resources["TextColor"], FontSize = (double)(OnIdiom<double>)Application.Current.Resources["BaseFontSize"] };
                 lblCase.SetBinding(Label.TextProperty, new Binding("[Case]", source: PrivaLix.helper.Translator.Instance));
                 caseGrid.Children.Add(lblCase,0,0);
                 // Two lines with width auto-fit, so long case texts wrap and shrink rather than
                 // being cut, right-aligned under the 60 percent column.
-                var lblCaseText = new Forms9Patch.Label { Lines = 2, AutoFit = Forms9Patch.AutoFit.Width, LineBreakMode = LineBreakMode.WordWrap, TextColor = (Color)Application.Current.Resources["TextColor"], HorizontalTextAlignment=(TextAlignment)new TextAlignmentConverter().ConvertFromInvariantString("End"), FontSize = (double)Application.Current.Resources["BaseFontSize"] };
+                var lblCaseText = new Forms9Patch.Label { Lines = 2, AutoFit = Forms9Patch.AutoFit.Width, LineBreakMode = LineBreakMode.WordWrap, TextColor = (Color)Application.Current.Resources["TextColor"], HorizontalTextAlignment=(TextAlignment)new TextAlignmentConverter().ConvertFromInvariantString("End"), FontSize = (double)(OnIdiom<double>)Application.Current.Resources["BaseFontSize"] };
                 lblCaseText.SetBinding(Label.TextProperty, "Child_Case_Text");
                 caseGrid.Children.Add(lblCaseText, 1, 0);
 
@@ -97,7 +95,7 @@ namespace EVTEREX.evnetix
                 // The only-count notice has no item data of its own; its text is fixed from the
                 // translator and only its visibility depends on the child.
                 onlyCountStack.SetBinding(IsVisibleProperty, "Child_Only_Count_Visible");
-                var lblOnlyCount = new Label { TextColor = (Color)Application.Current.Resources["TextColor"], HorizontalTextAlignment = (TextAlignment)new TextAlignmentConverter().ConvertFromInvariantString("End"), FontSize = (double)Application.Current.Resources["BaseFontSize"] };
+                var lblOnlyCount = new Label { TextColor = (Color)Application.Current.Resources["TextColor"], HorizontalTextAlignment = (TextAlignment)new TextAlignmentConverter().ConvertFromInvariantString("End"), FontSize = (double)(OnIdiom<double>)Application.Current.Resources["BaseFontSize"] };
                 lblOnlyCount.SetBinding(Label.TextProperty, new Binding("[Page_Child_Only_Count]", source: PrivaLix.helper.Translator.Instance));
                 onlyCountStack.Children.Add(lblOnlyCount);
 
@@ -114,11 +112,11 @@ namespace EVTEREX.evnetix
                 validGridInfo.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("80*") });
                 validGridInfo.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("20*") });
 
-                var lblValidText = new Forms9Patch.Label { Lines = 1, AutoFit = Forms9Patch.AutoFit.Width, TextColor = (Color)Application.Current.Resources["colorGreen"], FontSize = (double)Application.Current.Resources["BaseFontSize"] };
+                var lblValidText = new Forms9Patch.Label { Lines = 1, AutoFit = Forms9Patch.AutoFit.Width, TextColor = (Color)Application.Current.Resources["colorGreen"], FontSize = (double)(OnIdiom<double>)Application.Current.Resources["BaseFontSize"] };
                 lblValidText.SetBinding(Label.TextProperty, "Child_Valid_Text");
                 validGridInfo.Children.Add(lblValidText, 0, 0);
 
-                var lblBenefitAmountValidText = new Label { TextColor = (Color)Application.Current.Resources["TextColor"], FontSize = (double)Application.Current.Resources["BaseFontSize"], FontAttributes = (FontAttributes)new FontAttributesConverter().ConvertFromInvariantString("Bold"), HorizontalTextAlignment= (TextAlignment)new TextAlignmentConverter().ConvertFromInvariantString("End") };
+                var lblBenefitAmountValidText = new Label { TextColor = (Color)Application.Current.Resources["TextColor"], FontSize = (double)(OnIdiom<double>)Application.Current.Resources["BaseFontSize"], FontAttributes = (FontAttributes)new FontAttributesConverter().ConvertFromInvariantString("Bold"), HorizontalTextAlignment= (TextAlignment)new TextAlignmentConverter().ConvertFromInvariantString("End") };
                 lblBenefitAmountValidText.SetBinding(Label.TextProperty, "Child_Benefit_Amount_Text");
                 validGridInfo.Children.Add(lblBenefitAmountValidText, 1, 0);
                 validStackCount.Children.Add(validGridInfo);
@@ -129,7 +127,7 @@ namespace EVTEREX.evnetix
                 // Red variant of the validity row without an amount.
                 notValidStackCount.SetBinding(IsVisibleProperty, "Child_Show_Not_Valid_Text");
 
-                var lblValidNotText = new Label { TextColor = (Color)Application.Current.Resources["colorRed"], FontSize = (double)Application.Current.Resources["BaseFontSize"] };
+                var lblValidNotText = new Label { TextColor = (Color)Application.Current.Resources["colorRed"], FontSize = (double)(OnIdiom<double>)Application.Current.Resources["BaseFontSize"] };
                 lblValidNotText.SetBinding(Label.TextProperty, "Child_Valid_Text");
                 notValidStackCount.Children.Add(lblValidNotText);
 
@@ -143,14 +141,14 @@ namespace EVTEREX.evnetix
                 var suppGridInfo = new Grid { VerticalOptions = LayoutOptions.FillAndExpand, HorizontalOptions = LayoutOptions.FillAndExpand };
                 suppGridInfo.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("70*") });
                 suppGridInfo.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("30*") });
-                var lblBenefitSupplement = new Forms9Patch.Label { Lines = 1, AutoFit = Forms9Patch.AutoFit.Width, TextColor = (Color)Application.Current.Resources["colorGreen"], FontSize = (double)Application.Current.Resources["BaseFontSize"] };
+                var lblBenefitSupplement = new Forms9Patch.Label { Lines = 1, AutoFit = Forms9Patch.AutoFit.Width, TextColor = (Color)Application.Current.Resources["colorGreen"], FontSize = (double)(OnIdiom<double>)Application.Current.Resources["BaseFontSize"] };
                 lblBenefitSupplement.SetBinding(Label.TextProperty, new Binding("[Child_Benefit_Supplement]", source: PrivaLix.helper.Translator.Instance));
                 // Labels are wrapped in their own StackLayout before going into the grid cell; the
                 // grid places the wrapper, not the label.
                 suppGridInfo.Children.Add(new StackLayout { Children = { lblBenefitSupplement } }, 0, 0);
                 // Lines = 0 on these Forms9Patch labels lets the text use as many lines as it
                 // needs while auto-fitting to width.
-                var lblSupplementAmount = new Forms9Patch.Label { Lines = 0, AutoFit = Forms9Patch.AutoFit.Width, TextColor = (Color)Application.Current.Resources["TextColor"], HorizontalTextAlignment = (TextAlignment)new TextAlignmentConverter().ConvertFromInvariantString("End"), FontSize = (double)Application.Current.Resources["BaseFontSize"] };
+                var lblSupplementAmount = new Forms9Patch.Label { Lines = 0, AutoFit = Forms9Patch.AutoFit.Width, TextColor = (Color)Application.Current.Resources["TextColor"], HorizontalTextAlignment = (TextAlignment)new TextAlignmentConverter().ConvertFromInvariantString("End"), FontSize = (double)(OnIdiom<double>)Application.Current.Resources["BaseFontSize"] };
                 lblSupplementAmount.SetBinding(Label.TextProperty, "Child_Supplement_Amount_Text");
                 suppGridInfo.Children.Add(new StackLayout { Children = { lblSupplementAmount } }, 1, 0);
 
@@ -159,10 +157,10 @@ namespace EVTEREX.evnetix
                 var validTillGridInfo = new Grid { VerticalOptions = LayoutOptions.FillAndExpand, HorizontalOptions = LayoutOptions.FillAndExpand };
                 validTillGridInfo.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("70*") });
                 validTillGridInfo.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("30*") });
-                var lblGrantedUntil = new Forms9Patch.Label { Lines = 0, AutoFit = Forms9Patch.AutoFit.Width, TextColor = (Color)Application.Current.Resources["TextColor"], FontSize = (double)Application.Current.Resources["BaseFontSize"] };
+                var lblGrantedUntil = new Forms9Patch.Label { Lines = 0, AutoFit = Forms9Patch.AutoFit.Width, TextColor = (Color)Application.Current.Resources["TextColor"], FontSize = (double)(OnIdiom<double>)Application.Current.Resources["BaseFontSize"] };
                 lblGrantedUntil.SetBinding(Label.TextProperty, new Binding("[Granted_Until]", source: PrivaLix.helper.Translator.Instance));
                 validTillGridInfo.Children.Add(new StackLayout { Children = { lblGrantedUntil } }, 0, 0);
-                var lblValidTillDate = new Forms9Patch.Label { Lines = 0, AutoFit = Forms9Patch.AutoFit.Width, TextColor = (Color)Application.Current.Resources["TextColor"], HorizontalTextAlignment = (TextAlignment)new TextAlignmentConverter().ConvertFromInvariantString("End"), FontSize = (double)Application.Current.Resources["BaseFontSize"] };
+                var lblValidTillDate = new Forms9Patch.Label { Lines = 0, AutoFit = Forms9Patch.AutoFit.Width, TextColor = (Color)Application.Current.Resources["TextColor"], HorizontalTextAlignment = (TextAlignment)new TextAlignmentConverter().ConvertFromInvariantString("End"), FontSize = (double)(OnIdiom<double>)Application.Current.Resources["BaseFontSize"] };
                 lblValidTillDate.SetBinding(Label.TextProperty, "Child_Supplement_Valid_Till_Date_DE");
                 validTillGridInfo.Children.Add(new StackLayout { Children = { lblValidTillDate } }, 1, 0);
                 supplementStackCount.Children.Add(validTillGridInfo);
@@ -171,11 +169,11 @@ namespace EVTEREX.evnetix
                 // date EndAndExpand, so the two split the row by content instead of fixed
                 // proportions.
                 var rememberTextGrid = new StackLayout { Orientation = StackOrientation.Horizontal};
-                var lblRememberText = new Label { FontSize = (double)Application.Current.Resources["BaseFontSize"], TextColor = (Color)Application.Current.Resources["TextColor"] };
+                var lblRememberText = new Label { FontSize = (double)(OnIdiom<double>)Application.Current.Resources["BaseFontSize"], TextColor = (Color)Application.Current.Resources["TextColor"] };
                 lblRememberText.SetBinding(Label.TextProperty, new Binding("[Remember_Me_In]", source: PrivaLix.helper.Translator.Instance));
                 lblRememberText.HorizontalOptions = LayoutOptions.StartAndExpand;
                 rememberTextGrid.Children.Add(lblRememberText);
-                var lblRememberDate = new Label { TextColor = (Color)Application.Current.Resources["TextColor"], HorizontalTextAlignment = (TextAlignment)new TextAlignmentConverter().ConvertFromInvariantString("End"), FontSize = (double)Application.Current.Resources["BaseFontSize"], HorizontalOptions= LayoutOptions.EndAndExpand};
+                var lblRememberDate = new Label { TextColor = (Color)Application.Current.Resources["TextColor"], HorizontalTextAlignment = (TextAlignment)new TextAlignmentConverter().ConvertFromInvariantString("End"), FontSize = (double)(OnIdiom<double>)Application.Current.Resources["BaseFontSize"], HorizontalOptions= LayoutOptions.EndAndExpand};
                 lblRememberDate.SetBinding(Label.TextProperty, "Child_Supplement_Valid_Remember_Date_DE");
                 rememberTextGrid.Children.Add(lblRememberDate);
 
@@ -189,7 +187,7 @@ namespace EVTEREX.evnetix
                 // member.
                 expiredStackCount.SetBinding(IsVisibleProperty, "Child_Show_Supplement_Expericed_Text");
                 
-                var lblBenefitSuppExpired = new Label { TextColor = (Color)Application.Current.Resources["colorRed"], FontSize = (double)Application.Current.Resources["BaseFontSize"] };
+                var lblBenefitSuppExpired = new Label { TextColor = (Color)Application.Current.Resources["colorRed"], FontSize = (double)(OnIdiom<double>)Application.Current.Resources["BaseFontSize"] };
                 lblBenefitSuppExpired.SetBinding(Label.TextProperty, "Child_Benefit_Supplement_Expired_Text");
                 expiredStackCount.Children.Add(lblBenefitSuppExpired);
 

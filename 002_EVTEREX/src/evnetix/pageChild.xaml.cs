@@ -7,7 +7,7 @@ using PrivaLix.debug;
 using EVTEREX.evnetixmodel;
 using EVTEREX.ic_layer;
 using PrivaLix.helper;
-using PrivaLix.CoreViewmodel;
+using static PrivaLix.CoreViewmodel;
 
 namespace EVTEREX.evnetix
 {
@@ -53,6 +53,7 @@ namespace EVTEREX.evnetix
             try
             {
                 CoreLog.debug("pageChild Refresh_Listview start 2");
+                BindableLayout.SetItemTemplate(Child_List_Layout, LoadDataTemplate());
                 
                 string childNumber = "";
                 if (PrivaLix.CorePreferences.ContainsKey("Child_Benefit_End_Number"))

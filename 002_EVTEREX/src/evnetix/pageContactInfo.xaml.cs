@@ -8,11 +8,11 @@ using PrivaLix.viewmodel;
 using PrivaLix.config;
 using EVTEREX.ic_viewmodel;
 using PrivaLix.helper;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Essentials;
 using System.Threading.Tasks;
 using Page = Xamarin.Forms.Page;
 using PrivaLix.debug;
+using Xamarin.Forms.Xaml;
 
 namespace EVTEREX.evnetix
 {

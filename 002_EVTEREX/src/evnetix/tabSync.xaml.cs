@@ -1,13 +1,8 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using PrivaLix.helper;
-using EVTEREX.ic_ui;
-using EVTEREX.ic_classes;
 using System.Net.Http;
 using CsvHelper;
-using static PrivaLix.helper.gf;
-using static EVTEREX.ic_classes.gfPartner;
-using static EVTEREX.ic_classes.gfProject;
 using static PrivaLix.helper.Translator;
 
 

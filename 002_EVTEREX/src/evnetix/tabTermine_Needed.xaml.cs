@@ -2,11 +2,8 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using PrivaLix.helper;
-using PrivaLix.chief;
 using PrivaLix.debug;
-using EVTEREX.helper;
 using EVTEREX.ic_class;
-using static EVTEREX.helper.helpMain;
 using static EVTEREX.ic_class.classSystem;
 
 namespace EVTEREX.evnetix

@@ -1,7 +1,7 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using PrivaLix.core;
+using PrivaLix;
 using PrivaLix.debug;
 
 using System;
@@ -12,7 +12,7 @@ using System.Collections.ObjectModel;
 
 using PrivaLix.ads;
 using PrivaLix.config;
-using PrivaLix.CoreDB;
+using static PrivaLix.CoreDB;
 using Xamarin.Essentials;
 using System.Collections.Generic;
 using EVTEREX.ic_db;

@@ -1,10 +1,7 @@
 using System;
 using Xamarin.Forms;
-using EVTEREX.ic_tabel;
 using EVTEREX.ic_class;
 using EVTEREX.ic_db;
-using PrivaLix.database;
-using static EVTEREX.ic_tabel.objListCheck;
 using EVTEREX.evnetixmodel;
 using static EVTEREX.evnetixmodel.Pagemodel_Holder;
 using PrivaLix.helper;
@@ -18,7 +15,6 @@ using Permissions = Xamarin.Essentials.Permissions;
 
 
 using static SQLite.SQLite3;
-using static PrivaLix.construct.ConstructorHelper;
 using Xamarin.Forms.Xaml;
 using PrivaLix.debug;
 using Xamarin.Forms;

@@ -400,7 +400,7 @@ namespace EVTEREX.evnetixmodel
         /// This is a soft delete. The row stays in the table, marked "Delete" with its sync time
         /// reset. The "Active" filters in the add and edit queries then ignore it.
         /// </summary>
-        public void Child_Delete()
+        public async void Child_Delete()
         {
             CoreLog.debug("Pagemodel_Child Child_Delete start");
             try
@@ -409,7 +409,7 @@ namespace EVTEREX.evnetixmodel
                 // If no errors => delete
                 if(Child_List_Row_Data != null && error == "")
                 {
-                    bool answer = CoreAlert.Dialog(Translator.Instance["Are_You_Sure"], Translator.Instance["Child_Sure_Text"], Translator.Instance["Yes"], Translator.Instance["No"]);
+                    bool answer = await System.Threading.Tasks.Task.Run(() => CoreAlert.Dialog(Translator.Instance["Are_You_Sure"], Translator.Instance["Child_Sure_Text"], Translator.Instance["Yes"], Translator.Instance["No"]));
                     if (answer)
                     {
                         Child_List_Row_Data.Table_Child_Data.Child_Status_For_Server = "Delete";

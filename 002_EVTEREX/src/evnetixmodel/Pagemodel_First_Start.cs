@@ -7,11 +7,9 @@ using Xamarin.Essentials;
 
 using PrivaLix;
 using PrivaLix.config;
-using PrivaLix.control;
 using PrivaLix.debug;
 using PrivaLix.helper;
 using PrivaLix.layer;
-using PrivaLix.validation;
 
 
 namespace EVTEREX.evnetixmodel

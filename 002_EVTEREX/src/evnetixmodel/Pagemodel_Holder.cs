@@ -1,12 +1,9 @@
 using PrivaLix.debug;
 using PrivaLix;
 using PrivaLix.helper;
-using PrivaLix.control;
 using PrivaLix.layer;
 using PrivaLix.config;
-using PrivaLix.validation;
 using EVTEREX.ic_db;
-using EVTEREX.ic_string;
 using Newtonsoft.Json.Linq;
 using Forms9Patch;
 using EVTEREX.evnetix;

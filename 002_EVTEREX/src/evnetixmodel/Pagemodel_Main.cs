@@ -5,10 +5,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 
 using PrivaLix;
-using PrivaLix.cache;
-using PrivaLix.control;
 using PrivaLix.debug;
-using PrivaLix.effect;
 using PrivaLix.helper;
 using PrivaLix.layer;
 
@@ -16,7 +13,6 @@ using EVTEREX.ic_class;
 using EVTEREX.ic_db;
 using EVTEREX.ic_layer;
 using EVTEREX.evnetix;
-using EVTEREX.ic_string;
 
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -7,10 +7,8 @@ using PrivaLix;
 using PrivaLix.config;
 using PrivaLix.debug;
 using PrivaLix.helper;
-using PrivaLix.control;
 
 using EVTEREX.ic_db;
-using EVTEREX.ic_string;
 using EVTEREX.ic_viewmodel;
 using System.Collections.ObjectModel;
 

@@ -9,14 +9,11 @@ using System.Runtime.CompilerServices;
 using Newtonsoft.Json;
 using SQLite;
 using Xamarin.Forms;
-using SettingsView.Model;
-using CarouselView.FormsPlugin.Abstractions;
 using EasyCalendarControl;
 using EVTEREX.ic_helper;
 
 // for debug
 using PrivaLix.debug;
-using MyDown;
 using PrivaLix;
 
 namespace EVTEREX.evnetixmodel

@@ -10,13 +10,10 @@ using System.Diagnostics;
 using Newtonsoft.Json;
 using SQLite;
 using Xamarin.Forms;
-using SettingsView.Model;
-using CarouselView.FormsPlugin.Abstractions;
 using EVTEREX.ic_helper;
 
 // for debug
 using PrivaLix.debug;
-using MyDown;
 using PrivaLix;
 using PrivaLix.helper;
 

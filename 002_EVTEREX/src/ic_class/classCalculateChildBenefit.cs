@@ -11,7 +11,6 @@ using Xamarin.Essentials;
 using EVTEREX.ic_viewmodel;
 using System.Collections.ObjectModel;
 using System.Linq;
-using EVTEREX.Resx;
 
 namespace EVTEREX.ic_class
 {

@@ -19,13 +19,29 @@ using CsvHelper;
 using CsvHelper.Configuration;
 using System.Linq;
 using System.IO;
-using EVTEREX.ic_popup;
 
 namespace EVTEREX.ic_class
 {
     class classSystem
     {
         public static Int32 New_App_Version;
+
+        /// <summary>
+        /// The one instance App.Check_Kinderbonus runs its check on.
+        /// </summary>
+        public static classSystem Run_Instance = new classSystem();
+
+        /// <summary>
+        /// The child-bonus (Kinderbonus) check: asks the server (page kg_kinderbonus_check, at most
+        /// every 14 days) for the bonus months and amounts; on a change App.Month_Bonus_Sync_DB
+        /// stores them, clears the payout cache and recalculates the children's amounts.
+        /// </summary>
+        public async Task<bool> Kinderbonus_Check_Feedback_And_CalcCase()
+        {
+            CoreLog.debug("classSystem Kinderbonus_Check_Feedback_And_CalcCase start", false);
+            App.Month_Bonus_Sync_DB();
+            return true;
+        }
 
         /// <summary>
         /// Moves old stored settings to their new keys once at startup. Each old key is removed

@@ -15,6 +15,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Essentials;
 
+[assembly: Xamarin.Forms.Dependency(typeof(EVTEREX.ic_service.classDB_Manager))]
+
 namespace EVTEREX.ic_service
 {
     /// <summary>

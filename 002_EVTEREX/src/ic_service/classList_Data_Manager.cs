@@ -6,6 +6,8 @@ using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(EVTEREX.ic_service.classList_Data_Manager))]
+
 namespace EVTEREX.ic_service
 {
     class classList_Data_Manager : IList_Data_Manager

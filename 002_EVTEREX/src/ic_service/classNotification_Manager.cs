@@ -3,7 +3,6 @@ using PrivaLix.interfaces;
 using System;
 using System.Threading.Tasks;
 using PrivaLix.helper;
-using PrivaLix.AssetsExchange;
 using System.Collections.Generic;
 using EVTEREX.ic_viewmodel;
 using EVTEREX.evnetixmodel;
@@ -13,6 +12,8 @@ using PrivaLix;
 using PrivaLix.config;
 using PrivaLix.debug;
 using EVTEREX.ic_db;
+
+[assembly: Xamarin.Forms.Dependency(typeof(EVTEREX.ic_service.classNotification_Manager))]
 
 namespace EVTEREX.ic_service
 {

@@ -13,6 +13,8 @@ using Xamarin.Forms;
 using Forms9Patch;
 using EVTEREX.ic_db;
 
+[assembly: Xamarin.Forms.Dependency(typeof(EVTEREX.ic_service.classPage_Manager))]
+
 namespace EVTEREX.ic_service
 {
     /// <summary>

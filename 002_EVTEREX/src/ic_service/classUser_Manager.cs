@@ -8,6 +8,8 @@ using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(EVTEREX.ic_service.classUser_Manager))]
+
 namespace EVTEREX.ic_service
 {
     /// <summary>

@@ -117,6 +117,7 @@ namespace PrivaLix.page
                             if (User_Login_Status)
                             {
                                 // close this page, the request has been sent
+                                CoreNavigation_Instance.Open_Page(new pageUserForgottenDone(Forgot_Area));
                                 CoreNavigation_Instance.Remove_Page(this);
                             }
 
@@ -152,6 +153,7 @@ namespace PrivaLix.page
                         if (User_Login_Status)
                         {
                             // close this page, the request has been sent
+                            CoreNavigation_Instance.Open_Page(new pageUserForgottenDone(Forgot_Area));
                             CoreNavigation_Instance.Remove_Page(this);
                         }
                     });

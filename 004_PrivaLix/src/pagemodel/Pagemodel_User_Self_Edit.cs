@@ -321,11 +321,12 @@ namespace PrivaLix.pagemodel
 		{
 			get
 			{
-				return new Command(() =>
+				return new Command(async () =>
 				{
 					try
 					{
-						if (CoreAlert.Dialog(PrivaLix.helper.Translator.Instance["Are_You_Sure"], PrivaLix.helper.Translator.Instance["User_Delete_Sure_Text"], PrivaLix.helper.Translator.Instance["Yes"], PrivaLix.helper.Translator.Instance["No"]))
+						// Asked from a worker thread: CoreAlert.Dialog blocks until the main thread shows the answer.
+						if (await System.Threading.Tasks.Task.Run(() => CoreAlert.Dialog(PrivaLix.helper.Translator.Instance["Are_You_Sure"], PrivaLix.helper.Translator.Instance["User_Delete_Sure_Text"], PrivaLix.helper.Translator.Instance["Yes"], PrivaLix.helper.Translator.Instance["No"])))
 						{
 							// Logout and leaving the page happen only when the delete call reports
 							// success; otherwise the user stays on this page, logged in.
