@@ -52,6 +52,13 @@ namespace EVTEREX.Droid
 
             Subscribe_Events();
 
+            // The core's start (first start, language, device registration); the push handlers
+            // start it the same way when they run before the app.
+            if (!CoreRun.Started)
+            {
+                new CoreRun();
+            }
+
             LoadApplication(new App());
 
             // Android-side start of the core: notification channels and the ad networks.

@@ -64,7 +64,7 @@ namespace StubServer
                 {
                     ["Hash"] = "banner1",
                     ["Type"] = "Text",
-                    ["Image_Url"] = "{SERVER_URL}image/banner_1.png",
+                    ["Image_Url"] = "",
                     ["Full_BackgroundColor"] = "#FFFFFF",
                     ["Full_BorderColor"] = "#2E7D32",
                     ["Text"] = "Alle Auszahlungstermine im Blick",

@@ -14,14 +14,17 @@ namespace PCLStorage
             File_Path = path;
         }
 
-        /// <summary>Read opens for reading; ReadAndWrite opens (creating when missing) for both.</summary>
+        /// <summary>
+        /// Read opens for reading; ReadAndWrite opens (creating when missing) for both. As on the
+        /// phone, an open file doesn't lock out other opens or a delete.
+        /// </summary>
         public Task<Stream> OpenAsync(FileAccess fileAccess)
         {
             try
             {
                 Stream stream = fileAccess == FileAccess.Read
-                    ? new FileStream(File_Path, FileMode.Open, System.IO.FileAccess.Read, FileShare.Read)
-                    : new FileStream(File_Path, FileMode.OpenOrCreate, System.IO.FileAccess.ReadWrite, FileShare.None);
+                    ? new FileStream(File_Path, FileMode.Open, System.IO.FileAccess.Read, FileShare.ReadWrite | FileShare.Delete)
+                    : new FileStream(File_Path, FileMode.OpenOrCreate, System.IO.FileAccess.ReadWrite, FileShare.ReadWrite | FileShare.Delete);
                 return Task.FromResult(stream);
             }
             catch (Exception ex)

@@ -50,7 +50,7 @@ namespace PCLStorage
                 string path = Child_Path(desiredName);
                 if (!File.Exists(path) || option == CreationCollisionOption.ReplaceExisting)
                 {
-                    File.Create(path).Dispose();
+                    new FileStream(path, FileMode.Create, System.IO.FileAccess.Write, FileShare.ReadWrite | FileShare.Delete).Dispose();
                 }
                 return Task.FromResult<IFile>(new FileSystemFile(path));
             }

@@ -9,7 +9,8 @@ namespace AiForms.Renderers
     {
         readonly Label Value_Label;
 
-        public CommandCell() : this(new Label { HorizontalTextAlignment = TextAlignment.End })
+        // The value label shows only while it has a text, so an empty one is no tap area of its own.
+        public CommandCell() : this(new Label { HorizontalTextAlignment = TextAlignment.End, IsVisible = false })
         {
         }
 
@@ -27,7 +28,11 @@ namespace AiForms.Renderers
         }
 
         public static readonly BindableProperty ValueTextProperty = BindableProperty.Create(nameof(ValueText), typeof(string), typeof(CommandCell), null,
-            propertyChanged: (b, o, n) => ((CommandCell)b).Value_Label.Text = (string)n);
+            propertyChanged: (b, o, n) =>
+            {
+                ((CommandCell)b).Value_Label.Text = (string)n;
+                ((CommandCell)b).Value_Label.IsVisible = !string.IsNullOrEmpty((string)n);
+            });
         public string ValueText { get => (string)GetValue(ValueTextProperty); set => SetValue(ValueTextProperty, value); }
 
         public static readonly BindableProperty CommandProperty = BindableProperty.Create(nameof(Command), typeof(ICommand), typeof(CommandCell), null);
