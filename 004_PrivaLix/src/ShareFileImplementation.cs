@@ -38,7 +38,7 @@ namespace PrivaLix
                 string Shared_File = Share_Folder_File(File_Name);
                 byte[] Data = await Download_Client.GetByteArrayAsync(Image_Url);
                 await File.WriteAllBytesAsync(Shared_File, Data);
-                Share_Now(Shared_File, Title_Text);
+                await Share_Now(Shared_File, Title_Text);
             }
             catch (Exception ex)
             {

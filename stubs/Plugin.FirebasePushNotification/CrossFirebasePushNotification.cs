@@ -2,8 +2,7 @@
 // (package Plugin.FirebasePushNotification): the device's push registration — its token, its topics
 // and the events of incoming messages. The token is made once (a GUID) and kept; when Token_File is
 // set it is kept in that file across starts. For the phone stand-in: Deliver_Data_Message raises
-// OnNotificationReceived, Refresh_Token makes a new token and raises OnTokenRefresh, Act_On_Notification
-// and Dismiss_Notification raise OnNotificationAction and OnNotificationDeleted.
+// OnNotificationReceived, Refresh_Token makes a new token and raises OnTokenRefresh.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,7 +23,6 @@ namespace Plugin.FirebasePushNotification
         readonly object Gate = new object();
         string token;
         readonly List<string> Topics = new List<string>();
-        readonly List<IDictionary<string, object>> Shown_Notifications = new List<IDictionary<string, object>>();
 
         public event FirebasePushNotificationTokenEventHandler OnTokenRefresh;
         public event FirebasePushNotificationDataEventHandler OnNotificationReceived;
@@ -97,25 +95,10 @@ namespace Plugin.FirebasePushNotification
             }
         }
 
-        /// <summary>The notifications the push service put in the tray (by Show_Notification).</summary>
-        public IReadOnlyList<IDictionary<string, object>> Notifications
-        {
-            get
-            {
-                lock (Gate)
-                {
-                    return Shown_Notifications.ToList();
-                }
-            }
-        }
-
         /// <summary>Takes all the push service's notifications out of the tray.</summary>
         public void ClearAllNotifications()
         {
-            lock (Gate)
-            {
-                Shown_Notifications.Clear();
-            }
+            // Data messages put nothing in the tray of their own here: the app shows them as local notifications.
         }
 
         /// <summary>
@@ -130,35 +113,6 @@ namespace Plugin.FirebasePushNotification
             }
             OnNotificationReceived?.Invoke(this, new FirebasePushNotificationDataEventArgs(data));
             return true;
-        }
-
-        /// <summary>Puts a notification message of the push service in the tray.</summary>
-        public void Show_Notification(IDictionary<string, object> data)
-        {
-            lock (Gate)
-            {
-                Shown_Notifications.Add(data);
-            }
-        }
-
-        /// <summary>Acts on a notification: raises OnNotificationAction (identifier: the action's ID, "" for a plain tap).</summary>
-        public void Act_On_Notification(IDictionary<string, object> data, string identifier)
-        {
-            lock (Gate)
-            {
-                Shown_Notifications.Remove(data);
-            }
-            OnNotificationAction?.Invoke(this, new FirebasePushNotificationResponseEventArgs(data, identifier ?? ""));
-        }
-
-        /// <summary>Swipes a notification away: it leaves the tray and OnNotificationDeleted is raised.</summary>
-        public void Dismiss_Notification(IDictionary<string, object> data)
-        {
-            lock (Gate)
-            {
-                Shown_Notifications.Remove(data);
-            }
-            OnNotificationDeleted?.Invoke(this, new FirebasePushNotificationDataEventArgs(data));
         }
 
         /// <summary>Replaces the token with a new one and raises OnTokenRefresh with it.</summary>
