@@ -101,6 +101,14 @@ namespace EVTEREX.Droid
             CrossFirebasePushNotification.Current.OnNotificationReceived += (s, p) => NotificationAction.Received(p);
         }
 
+        /// <summary>
+        /// An open layer takes the back key first; without one the page goes back as usual.
+        /// </summary>
+        public override void OnBackPressed()
+        {
+            CoreLayer.SendBackPressed(() => base.OnBackPressed());
+        }
+
         protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
         {
             base.OnActivityResult(requestCode, resultCode, data);
