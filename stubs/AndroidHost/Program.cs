@@ -1,6 +1,6 @@
 // The stand-in phone's console: `dotnet run --project stubs/AndroidHost -- [--data DIR]`. Starts the
 // app's launcher activity, prints the screen and reads commands (see Phone.Help) until quit or the
-// input ends.
+// input ends. The app's own Console output goes to DIR/console.log, not onto the screen.
 using System;
 using System.IO;
 
@@ -28,24 +28,32 @@ namespace AndroidHost
                 }
             }
 
+            // The app's own console lines go to DIR/console.log, as a phone keeps them in its log;
+            // the phone's screen keeps the real standard output.
+            TextWriter screen = Console.Out;
+            Directory.CreateDirectory(dataDir);
+            using var appConsole = new StreamWriter(Path.Combine(dataDir, "console.log"), true) { AutoFlush = true };
+            Console.SetOut(appConsole);
+
             var phone = new Phone();
             try
             {
-                Console.WriteLine(phone.Start(dataDir));
+                screen.WriteLine(phone.Start(dataDir));
             }
             catch (InvalidOperationException e)
             {
                 Console.Error.WriteLine(e.Message);
                 return 1;
             }
-            Console.WriteLine("(type 'help' for the commands)");
+            screen.WriteLine("(type 'help' for the commands; the app's console output goes to " + Path.Combine(phone.DataDir, "console.log") + ")");
             while (!phone.IsQuit)
             {
-                Console.Write("> ");
+                screen.Write("> ");
+                screen.Flush();
                 string line = Console.ReadLine();
                 if (line == null)
                     break;
-                Console.WriteLine(phone.Run(line));
+                screen.WriteLine(phone.Run(line));
             }
             return 0;
         }

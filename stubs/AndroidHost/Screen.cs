@@ -274,11 +274,11 @@ namespace AndroidHost
                     return;
                 case Entry entry:
                     TargetLine(indent, "Entry: " + InputText(entry.Text, entry.Placeholder, entry.IsPassword),
-                        (verb, arg) => verb == "type" ? Type(entry, arg) : verb == "enter" ? Do(() => ((IEntryController)entry).SendCompleted()) : "can't " + verb + " an entry (type N TEXT / enter N)");
+                        (verb, arg) => verb == "tap" ? Do(() => entry.Focus()) : verb == "type" ? Type(entry, arg) : verb == "enter" ? Do(() => ((IEntryController)entry).SendCompleted()) : "can't " + verb + " an entry (tap N / type N TEXT / enter N)");
                     return;
                 case Editor editor:
                     TargetLine(indent, "Editor: " + InputText(editor.Text, editor.Placeholder, false),
-                        (verb, arg) => verb == "type" ? Type(editor, arg) : verb == "enter" ? Do(() => editor.SendCompleted()) : "can't " + verb + " an editor (type N TEXT)");
+                        (verb, arg) => verb == "tap" ? Do(() => editor.Focus()) : verb == "type" ? Type(editor, arg) : verb == "enter" ? Do(() => editor.SendCompleted()) : "can't " + verb + " an editor (tap N / type N TEXT)");
                     return;
                 case SearchBar search:
                     TargetLine(indent, "Search: " + InputText(search.Text, search.Placeholder, false),
@@ -324,8 +324,30 @@ namespace AndroidHost
                     ShowTableView(table, indent);
                     return;
                 default:
-                    ShowChildren(view, indent, summary);
+                    if (!ShowNativeContent(view, indent, summary))
+                        ShowChildren(view, indent, summary);
                     return;
+            }
+        }
+
+        /// <summary>
+        /// What a view's renderer draws in place of Forms content (its native control): an ad
+        /// network's banner as one line, an in-house banner through the Forms view it was made of.
+        /// </summary>
+        bool ShowNativeContent(View view, int indent, bool summary)
+        {
+            object control = Platform.GetRenderer(view)?.GetType().GetProperty("Control")?.GetValue(Platform.GetRenderer(view));
+            switch (control)
+            {
+                case Android.Gms.Ads.AdView _:
+                    if (!summary)
+                        Line(indent, "(ad banner)");
+                    return true;
+                case IVisualElementRenderer drawn when drawn.Element is View content && content != view:
+                    ShowView(content, indent, summary);
+                    return true;
+                default:
+                    return false;
             }
         }
 
@@ -351,6 +373,7 @@ namespace AndroidHost
 
         void AttachRenderer(VisualElement element)
         {
+            HookFocus(element);
             if (Platform.GetRenderer(element) != null)
                 return;
             Android.Content.Context context = (Android.Content.Context)activity ?? Android.App.Application.Context;
@@ -366,6 +389,47 @@ namespace AndroidHost
                 fallback.SetElement(element);
                 Platform.SetRenderer(element, fallback);
             }
+        }
+
+        // ---------------------------------------------------------------- focus
+
+        // The elements whose focus requests the phone answers, and the one that has the focus.
+        static readonly ConditionalWeakTable<VisualElement, object> focusHooked = new ConditionalWeakTable<VisualElement, object>();
+        static readonly WeakReference<VisualElement> focused = new WeakReference<VisualElement>(null);
+
+        /// <summary>
+        /// Answers the element's Focus() / Unfocus() as the platform's renderer does: in touch mode
+        /// only the fields one types or picks in take the focus, and one element has it at a time.
+        /// </summary>
+        static void HookFocus(VisualElement element)
+        {
+            if (focusHooked.TryGetValue(element, out object _))
+                return;
+            focusHooked.Add(element, null);
+            element.FocusChangeRequested += (sender, e) =>
+            {
+                var requester = (VisualElement)sender;
+                if (!e.Focus)
+                {
+                    SetFocused(requester, false);
+                    e.Result = true;
+                    return;
+                }
+                if (!requester.IsEnabled || !(requester is InputView || requester is Picker || requester is DatePicker || requester is TimePicker))
+                    return;
+                if (focused.TryGetTarget(out VisualElement before) && before != requester)
+                    SetFocused(before, false);
+                focused.SetTarget(requester);
+                SetFocused(requester, true);
+                e.Result = true;
+            };
+        }
+
+        // IsFocused is read-only for the app; the renderer sets it, which raises Focused / Unfocused.
+        static void SetFocused(VisualElement element, bool value)
+        {
+            if (element.IsFocused != value)
+                ((IElementController)element).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, value);
         }
 
         // ---------------------------------------------------------------- texts
@@ -501,10 +565,12 @@ namespace AndroidHost
             return null;
         }
 
+        /// <summary>As on a phone, the field takes the focus (the keyboard opens) before it gets the text.</summary>
         static string Type(InputView input, string value)
         {
             if (!input.IsEnabled || input.IsReadOnly)
                 return "this field takes no input";
+            input.Focus();
             input.Text = value;
             return null;
         }

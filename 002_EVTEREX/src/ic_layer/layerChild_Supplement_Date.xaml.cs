@@ -60,7 +60,7 @@ namespace EVTEREX.ic_layer
 					if (Pagemodel_Child_Instance.Child_List_Row_Data.Child_Supplement_Valid_Till_DateTime.Year > 1970) {
 						// This name must match an entry in monthList exactly, or the bound picker
 						// shows no selection.
-						SelectedMonth2 = CoreClock.getMonthName (Pagemodel_Child_Instance.Child_List_Row_Data.Child_Supplement_Valid_Till_DateTime.Month);
+						SelectedMonth2 = CoreClock.getMonthName (Pagemodel_Child_Instance.Child_List_Row_Data.Child_Supplement_Valid_Till_DateTime.Month, App.CultureInfoDE);
 						SelectedYear2 = Pagemodel_Child_Instance.Child_List_Row_Data.Child_Supplement_Valid_Till_DateTime.Year.ToString ();
 					} 	
 				}
