@@ -50,19 +50,6 @@ namespace EVTEREX.Droid {
             private Boolean() {
             }
         }
-        
-        public partial class Drawable {
-            
-            // aapt resource value: 0x7f080000
-            public const int picker_grey_down = 2131230720;
-            
-            static Drawable() {
-                global::Android.Runtime.ResourceIdManager.UpdateIdValues();
-            }
-            
-            private Drawable() {
-            }
-        }
     }
 }
 #pragma warning restore 1591

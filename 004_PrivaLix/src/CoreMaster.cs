@@ -151,7 +151,7 @@ namespace PrivaLix
                 // load No Ads Product
                 Task.Run(async () => {
 
-                    // The no-ads purchase is rechecked only while bought (ads hidden) and when at least
+                    // The no-ads purchase is rechecked only while ads are shown and when at least
                     // 30 days have passed since the stored UTC time.
                     if (CoreRun.Get<bool>("Ads_Allowed_Show") == false && CoreClock.checkDaysDiffs(CoreRun.Get<DateTime>("Ads_Allowed_Show_Last_DateTime"), CoreClock.Clock_Format_UTC, 30))
                     {

@@ -698,7 +698,7 @@ namespace PrivaLix
                 {
                     String Cache_Key = Core_Cache_Def.Key;
                     Type Default_Type = Core_Cache_Def.Value.GetType();
-                    if (Cache_Key != "Ads_Allowed_Show") CoreRun.SaveType(Cache_Key, Core_Cache_Def.Value, Default_Type);
+                    CoreRun.SaveType(Cache_Key, Core_Cache_Def.Value, Default_Type);
 
                 }
             }

@@ -2,7 +2,7 @@
 // (package Plugin.FirebasePushNotification): the device's push registration — its token, its topics
 // and the events of incoming messages. The token is made once (a GUID) and kept; when Token_File is
 // set it is kept in that file across starts. For the phone stand-in: Deliver_Data_Message raises
-// OnNotificationReceived, Refresh_Token makes a new token and raises OnTokenRefresh.
+// OnNotificationReceived.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -44,15 +44,13 @@ namespace Plugin.FirebasePushNotification
                         }
                         if (string.IsNullOrEmpty(token))
                         {
-                            Keep_Token(New_Token());
+                            Keep_Token(Guid.NewGuid().ToString("N"));
                         }
                     }
                     return token;
                 }
             }
         }
-
-        static string New_Token() => Guid.NewGuid().ToString("N");
 
         void Keep_Token(string new_token)
         {
@@ -101,30 +99,10 @@ namespace Plugin.FirebasePushNotification
             // Data messages put nothing in the tray of their own here: the app shows them as local notifications.
         }
 
-        /// <summary>
-        /// Delivers a data message to the app: raises OnNotificationReceived with the data. When
-        /// topic is given, only a device subscribed to it receives the message (returns false).
-        /// </summary>
-        public bool Deliver_Data_Message(IDictionary<string, object> data, string topic = null)
+        /// <summary>Delivers a data message to the app: raises OnNotificationReceived with the data.</summary>
+        public void Deliver_Data_Message(IDictionary<string, object> data)
         {
-            if (topic != null && !SubscribedTopics.Contains(topic))
-            {
-                return false;
-            }
             OnNotificationReceived?.Invoke(this, new FirebasePushNotificationDataEventArgs(data));
-            return true;
-        }
-
-        /// <summary>Replaces the token with a new one and raises OnTokenRefresh with it.</summary>
-        public string Refresh_Token()
-        {
-            string new_token = New_Token();
-            lock (Gate)
-            {
-                Keep_Token(new_token);
-            }
-            OnTokenRefresh?.Invoke(this, new FirebasePushNotificationTokenEventArgs(new_token));
-            return new_token;
         }
     }
 }

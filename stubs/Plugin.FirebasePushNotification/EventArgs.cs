@@ -13,11 +13,6 @@ namespace Plugin.FirebasePushNotification
 
     public class FirebasePushNotificationTokenEventArgs : EventArgs
     {
-        public FirebasePushNotificationTokenEventArgs(string token)
-        {
-            Token = token;
-        }
-
         public string Token { get; }
     }
 
@@ -33,12 +28,6 @@ namespace Plugin.FirebasePushNotification
 
     public class FirebasePushNotificationResponseEventArgs : EventArgs
     {
-        public FirebasePushNotificationResponseEventArgs(IDictionary<string, object> data, string identifier)
-        {
-            Data = data;
-            Identifier = identifier;
-        }
-
         /// <summary>The notification's data.</summary>
         public IDictionary<string, object> Data { get; }
 

@@ -14,12 +14,6 @@ namespace Plugin.Iconize
     {
         private static readonly List<IIconModule> modules = new List<IIconModule>();
 
-        /// <summary>The registered modules, in the order of registration.</summary>
-        public static IReadOnlyList<IIconModule> Modules
-        {
-            get { lock (modules) return modules.ToArray(); }
-        }
-
         /// <summary>Registers a module (once per prefix) and returns a chain for the next one.</summary>
         public static IconizeChain With(IIconModule module)
         {

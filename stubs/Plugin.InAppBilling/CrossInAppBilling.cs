@@ -59,7 +59,7 @@ namespace Plugin.InAppBilling
         {
             if (!Connected)
             {
-                return Task.FromException<T>(new InAppBillingPurchaseException(PurchaseError.ServiceUnavailable, "The store is not connected."));
+                return Task.FromException<T>(new InAppBillingPurchaseException("The store is not connected."));
             }
             lock (Purchases)
             {

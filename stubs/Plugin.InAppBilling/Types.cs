@@ -1,5 +1,5 @@
 // Stands in for the data types of Plugin.InAppBilling (package Plugin.InAppBilling): ItemType,
-// PurchaseState, InAppBillingPurchase, PurchaseError and InAppBillingPurchaseException — the members
+// PurchaseState, InAppBillingPurchase and InAppBillingPurchaseException — the members
 // the app uses and the ones the store stand-in answers with.
 using System;
 
@@ -24,19 +24,10 @@ namespace Plugin.InAppBilling
         public PurchaseState State { get; set; }
     }
 
-    public enum PurchaseError
-    {
-        /// <summary>The store was called without a connection (ConnectAsync first).</summary>
-        ServiceUnavailable,
-    }
-
     public class InAppBillingPurchaseException : Exception
     {
-        public InAppBillingPurchaseException(PurchaseError error, string message) : base(message)
+        public InAppBillingPurchaseException(string message) : base(message)
         {
-            PurchaseError = error;
         }
-
-        public PurchaseError PurchaseError { get; }
     }
 }

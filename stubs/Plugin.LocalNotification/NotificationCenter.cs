@@ -33,16 +33,13 @@ namespace Plugin.LocalNotification
         public DateTime Notify_Time { get; }
 
         /// <summary>True once its time has come; before that it is pending.</summary>
-        public bool Is_Shown => Notify_Time <= NotificationCenter.Now();
+        public bool Is_Shown => Notify_Time <= DateTime.Now;
     }
 
     public class NotificationCenter
     {
         /// <summary>The intent extra that carries a tapped request to the launched activity.</summary>
         public const string ReturnRequest = "Plugin.LocalNotification.RETURN_REQUEST";
-
-        /// <summary>The tray's clock (local time); the phone or a test may set its own.</summary>
-        public static Func<DateTime> Now { get; set; } = () => DateTime.Now;
 
         public static NotificationCenter Current { get; } = new NotificationCenter();
 
@@ -57,7 +54,7 @@ namespace Plugin.LocalNotification
             {
                 return Task.FromResult(false);
             }
-            DateTime notify_time = request.Schedule?.NotifyTime ?? Now();
+            DateTime notify_time = request.Schedule?.NotifyTime ?? DateTime.Now;
             lock (Entries)
             {
                 Entries.RemoveAll(entry => entry.Request.NotificationId == request.NotificationId);

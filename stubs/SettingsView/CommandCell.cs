@@ -1,5 +1,5 @@
 // Stands in for AiForms.Renderers.CommandCell (package AiForms.SettingsView): a row with a title and a
-// value text; tapping the row (its title or value label) runs Command with CommandParameter.
+// value text; tapping the row (its title or value label) runs Command.
 using System.Windows.Input;
 using Xamarin.Forms;
 
@@ -17,12 +17,11 @@ namespace AiForms.Renderers
         CommandCell(Label value_label) : base(value_label)
         {
             Value_Label = value_label;
-            // Each label carries its own tap, bound to this cell's Command and CommandParameter.
+            // Each label carries its own tap, bound to this cell's Command.
             foreach (Label label in new[] { Title_Label, Value_Label })
             {
                 var tap = new TapGestureRecognizer();
                 tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding(nameof(Command), source: this));
-                tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding(nameof(CommandParameter), source: this));
                 label.GestureRecognizers.Add(tap);
             }
         }
@@ -37,9 +36,6 @@ namespace AiForms.Renderers
 
         public static readonly BindableProperty CommandProperty = BindableProperty.Create(nameof(Command), typeof(ICommand), typeof(CommandCell), null);
         public ICommand Command { get => (ICommand)GetValue(CommandProperty); set => SetValue(CommandProperty, value); }
-
-        public static readonly BindableProperty CommandParameterProperty = BindableProperty.Create(nameof(CommandParameter), typeof(object), typeof(CommandCell), null);
-        public object CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
 
         protected override void Apply_Value_Look(SettingsView view)
         {

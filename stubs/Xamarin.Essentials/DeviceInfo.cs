@@ -22,8 +22,6 @@ namespace Xamarin.Essentials
 
         public static DevicePlatform iOS { get; } = new DevicePlatform("iOS");
 
-        public static DevicePlatform Unknown { get; } = new DevicePlatform("Unknown");
-
         DevicePlatform(string devicePlatform)
         {
             this.devicePlatform = devicePlatform;

@@ -61,27 +61,5 @@ namespace Xamarin.Essentials
             });
             return tcs.Task;
         }
-
-        public static Task InvokeOnMainThreadAsync(Func<Task> funcTask)
-        {
-            return InvokeOnMainThreadAsync<object>(new Func<Task<object>>(async () => { await funcTask(); return null; }));
-        }
-
-        public static Task<T> InvokeOnMainThreadAsync<T>(Func<Task<T>> funcTask)
-        {
-            var tcs = new TaskCompletionSource<T>(TaskCreationOptions.RunContinuationsAsynchronously);
-            BeginInvokeOnMainThread(async () =>
-            {
-                try
-                {
-                    tcs.TrySetResult(await funcTask());
-                }
-                catch (Exception ex)
-                {
-                    tcs.TrySetException(ex);
-                }
-            });
-            return tcs.Task;
-        }
     }
 }

@@ -52,8 +52,6 @@ namespace Xamarin.Essentials
 
         public string FileName { get; set; }
 
-        public string ContentType { get; set; }
-
         public Task<Stream> OpenReadAsync()
         {
             return Task.FromResult<Stream>(File.OpenRead(FullPath));

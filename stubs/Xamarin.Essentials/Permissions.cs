@@ -8,11 +8,8 @@ namespace Xamarin.Essentials
 {
     public enum PermissionStatus
     {
-        Unknown,
         Denied,
-        Disabled,
         Granted,
-        Restricted
     }
 
     public static class Permissions

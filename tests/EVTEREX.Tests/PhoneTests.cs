@@ -173,9 +173,25 @@ namespace EVTEREX.Tests
 
             Phone.Run("tap Anna Birthday");
             Phone.Run("type " + Phone.Find("Entry: Anna") + " Anna Maria");
-            Assert.Contains("Anna Maria Birthday", Phone.Run("tap Save"));
+            // The supplement's valid-till date comes from the layer's German month and year pickers;
+            // the years run newest first from three years ahead, so position 1 is two years ahead.
+            Phone.Run("toggle " + (Phone.Find("Child supplement") + 1));
+            Phone.Run("type " + Phone.Find("Entry: (Child supplement amount") + " 250");
+            Phone.Run("tap " + Phone.Find("Entry: (Granted until"));
+            Phone.Run("pick " + Phone.Find("Januar") + " März");
+            Phone.Run("pick " + Phone.Find("2017") + " 1");
+            Phone.Run("tap Set date");
+            int Year = DateTime.Now.Year + 2;
+            string Saved = Phone.Run("tap Save");
+            Assert.Contains("Anna Maria Birthday", Saved);
+            Assert.Contains("Child supplement 250 Euro Granted until 3.31." + Year, Saved);
 
+            // Opened again, the layer shows the stored month and year.
             Phone.Run("tap Anna Maria Birthday");
+            string Layer = Phone.Run("tap " + Phone.Find("Entry: 03." + Year));
+            Assert.Contains("Picker: März ", Layer);
+            Assert.Contains("Picker: " + Year + " ", Layer);
+            Phone.Run("tap Cancel");
             Assert.Contains("alert", Phone.Run("tap Delete"));
             string After = Phone.Run("tap Yes");
 

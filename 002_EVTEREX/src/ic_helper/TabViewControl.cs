@@ -46,22 +46,17 @@ namespace EVTEREX.ic_helper
     }
 
     /// <summary>
-    /// Raised before the selected tab changes; Canceled = true keeps the old tab.
+    /// The argument of PositionChangingEventHandler (TabViewControlInterfaces.cs); nothing raises it.
     /// </summary>
     public class PositionChangingEventArgs : EventArgs
     {
-        public bool Canceled { get; set; }
-        public int NewPosition { get; set; }
-        public int OldPosition { get; set; }
     }
 
     /// <summary>
-    /// Raised after the selected tab changed.
+    /// The argument of PositionChangedEventHandler (TabViewControlInterfaces.cs); nothing raises it.
     /// </summary>
     public class PositionChangedEventArgs : EventArgs
     {
-        public int NewPosition { get; set; }
-        public int OldPosition { get; set; }
     }
 
     /// <summary>
@@ -93,9 +88,6 @@ namespace EVTEREX.ic_helper
         /// </summary>
         public static readonly BindableProperty TabSizeOptionProperty = BindableProperty.Create(nameof(TabSizeOption), typeof(GridLength), typeof(TabViewControl), GridLength.Auto,
             propertyChanged: (bindable, oldValue, newValue) => ((TabViewControl)bindable).Build_Header());
-
-        public event PositionChangingEventHandler PositionChanging;
-        public event PositionChangedEventHandler PositionChanged;
 
         private readonly ScrollView Header_Scroll;
         private readonly Grid Header_Grid;
@@ -167,9 +159,8 @@ namespace EVTEREX.ic_helper
         }
 
         /// <summary>
-        /// Selects the tab at position. A position outside the tabs is ignored. PositionChanging
-        /// may cancel; PositionChanged follows a change. Animated scrolls the header to the new
-        /// title with animation.
+        /// Selects the tab at position. A position outside the tabs is ignored. Animated scrolls
+        /// the header to the new title with animation.
         /// </summary>
         public void SetPosition(int position, bool Animated)
         {
@@ -177,18 +168,7 @@ namespace EVTEREX.ic_helper
             {
                 return;
             }
-            int old_Position = SelectedTabIndex;
-            if (position != old_Position)
-            {
-                var changing = new PositionChangingEventArgs { NewPosition = position, OldPosition = old_Position };
-                PositionChanging?.Invoke(this, changing);
-                if (changing.Canceled)
-                {
-                    return;
-                }
-                SelectedTabIndex = position;
-                PositionChanged?.Invoke(this, new PositionChangedEventArgs { NewPosition = position, OldPosition = old_Position });
-            }
+            SelectedTabIndex = position;
             Scroll_To_Selected(Animated);
         }
 

@@ -126,7 +126,6 @@ namespace PrivaLix.config
         /// </summary>
         public static Dictionary<string, object> Core_Cache_Default { get; set; } = new Dictionary<string, object>()
         {
-            { "Ads_Allowed_Show", true },
             { "Admob_Is_Active", true },
             { "InternalAds_Is_Active", true },
             { "Notification_Show_General", true },

@@ -12,7 +12,6 @@ namespace Android.App
     public enum Result
     {
         Canceled = 0,
-        FirstUser = 1,
         Ok = -1,
     }
 
@@ -43,16 +42,12 @@ namespace Android.App
     }
 
     /// <summary>The app's process-wide context.</summary>
-    public class Application : ContextWrapper
+    public class Application : Context
     {
         public static Context Context { get; } = new Application();
     }
 
-    public class ContextThemeWrapper : ContextWrapper
-    {
-    }
-
-    public class Activity : ContextThemeWrapper
+    public class Activity : Context
     {
         /// <summary>The intent that started this activity (set by the phone before OnCreate).</summary>
         public virtual Intent Intent { get; set; }
@@ -149,25 +144,16 @@ namespace Android.App
         public bool MainLauncher { get; set; }
         public string Name { get; set; }
         public bool NoHistory { get; set; }
-        public ScreenOrientation ScreenOrientation { get; set; }
         public string Theme { get; set; }
     }
 
     public enum NotificationImportance
     {
-        Unspecified = -1000,
-        None = 0,
-        Min = 1,
-        Low = 2,
-        Default = 3,
         High = 4,
-        Max = 5,
     }
 
     public enum NotificationVisibility
     {
-        Secret = -1,
-        Private = 0,
         Public = 1,
     }
 
@@ -208,15 +194,6 @@ namespace Android.App
                 if (channels.Exists(c => c.Id == channel.Id))
                     return;
                 channels.Add(channel);
-            }
-        }
-
-        public IList<NotificationChannel> NotificationChannels
-        {
-            get
-            {
-                lock (channels)
-                    return channels.ToArray();
             }
         }
     }

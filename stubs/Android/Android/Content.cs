@@ -20,8 +20,6 @@ namespace Android.Content
 
         public virtual Android.Content.Res.Resources Resources => Android.Content.Res.Resources.System;
 
-        public virtual Context ApplicationContext => Application.Context;
-
         /// <summary>The phone has one service object per name; unknown names give null, as on Android.</summary>
         public virtual Java.Lang.Object GetSystemService(string name)
         {
@@ -39,28 +37,17 @@ namespace Android.Content
         }
     }
 
-    public class ContextWrapper : Context
-    {
-    }
-
     /// <summary>An intent: the activity class to start (or an action) and its extras.</summary>
     public class Intent : Java.Lang.Object
     {
         readonly Bundle extras = new Bundle();
-        bool hasExtras;
 
         public Intent()
         {
         }
 
-        public Intent(string action)
-        {
-            Action = action;
-        }
-
         public Intent(Context packageContext, Type type)
         {
-            PackageContext = packageContext;
             ComponentType = type;
         }
 
@@ -69,14 +56,9 @@ namespace Android.Content
         /// <summary>The class the intent names (new Intent(context, typeof(X))); the phone creates it.</summary>
         public Type ComponentType { get; }
 
-        public Context PackageContext { get; }
-
-        public Bundle Extras => hasExtras ? extras : null;
-
         public Intent PutExtra(string name, string value)
         {
             extras.PutString(name, value);
-            hasExtras = true;
             return this;
         }
 
@@ -96,12 +78,6 @@ namespace Android.Content
             lock (systemSettings)
                 return systemSettings.TryGetValue(name, out string value) ? value : null;
         }
-
-        internal void PutSystemSetting(string name, string value)
-        {
-            lock (systemSettings)
-                systemSettings[name] = value;
-        }
     }
 
     public abstract class BroadcastReceiver : Java.Lang.Object
@@ -112,9 +88,7 @@ namespace Android.Content
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class BroadcastReceiverAttribute : Attribute
     {
-        public bool Enabled { get; set; }
         public bool Exported { get; set; }
-        public string Label { get; set; }
         public string Name { get; set; }
         public string Permission { get; set; }
     }
@@ -128,9 +102,6 @@ namespace Android.Content
         }
 
         public string[] Actions { get; }
-        public string[] Categories { get; set; }
-        public string DataScheme { get; set; }
-        public int Priority { get; set; }
     }
 }
 
@@ -139,21 +110,8 @@ namespace Android.Content.PM
     [Flags]
     public enum ConfigChanges
     {
-        Mcc = 0x1,
-        Mnc = 0x2,
-        Locale = 0x4,
-        Touchscreen = 0x8,
-        Keyboard = 0x10,
-        KeyboardHidden = 0x20,
-        Navigation = 0x40,
         Orientation = 0x80,
-        ScreenLayout = 0x100,
-        UiMode = 0x200,
         ScreenSize = 0x400,
-        SmallestScreenSize = 0x800,
-        Density = 0x1000,
-        LayoutDirection = 0x2000,
-        FontScale = 0x40000000,
     }
 
     public enum LaunchMode
@@ -164,31 +122,9 @@ namespace Android.Content.PM
         SingleInstance = 3,
     }
 
-    public enum ScreenOrientation
-    {
-        Unspecified = -1,
-        Landscape = 0,
-        Portrait = 1,
-        User = 2,
-        Behind = 3,
-        Sensor = 4,
-        Nosensor = 5,
-        SensorLandscape = 6,
-        SensorPortrait = 7,
-        ReverseLandscape = 8,
-        ReversePortrait = 9,
-        FullSensor = 10,
-        UserLandscape = 11,
-        UserPortrait = 12,
-        FullUser = 13,
-        Locked = 14,
-    }
-
     /// <summary>A permission's grant result.</summary>
     public enum Permission
     {
-        Denied = -1,
-        Granted = 0,
     }
 }
 
@@ -196,9 +132,6 @@ namespace Android.Content.Res
 {
     public enum Orientation
     {
-        Undefined = 0,
-        Portrait = 1,
-        Landscape = 2,
     }
 
     /// <summary>The app's resources: drawables by the ids of the Resource designer.</summary>

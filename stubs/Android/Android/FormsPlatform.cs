@@ -27,12 +27,6 @@ namespace Xamarin.Forms
             RendererType = target;
         }
 
-        public ExportRendererAttribute(Type handler, Type target, Type[] supportedVisuals) : base(handler, target, supportedVisuals)
-        {
-            ViewType = handler;
-            RendererType = target;
-        }
-
         internal Type ViewType { get; }
         internal Type RendererType { get; }
     }
@@ -409,11 +403,6 @@ namespace Xamarin.Forms.Platform.Android
     {
         static readonly object gate = new object();
         static readonly List<PopupDialog> open = new List<PopupDialog>();
-
-        public static IReadOnlyList<PopupDialog> Open
-        {
-            get { lock (gate) return open.ToList(); }
-        }
 
         /// <summary>The dialog in front; null when none is open.</summary>
         public static PopupDialog Top

@@ -49,23 +49,11 @@ namespace Android.Gms.Ads
 
     public class AdError : Java.Lang.Object
     {
-        public AdError(int code, string message, string domain)
-        {
-            Code = code;
-            Message = message;
-            Domain = domain;
-        }
-
         public int Code { get; }
-        public string Message { get; }
-        public string Domain { get; }
     }
 
     public class LoadAdError : AdError
     {
-        public LoadAdError(int code, string message, string domain) : base(code, message, domain)
-        {
-        }
     }
 
     public abstract class AdListener : Java.Lang.Object

@@ -8,10 +8,6 @@ namespace Android.OS
     {
         readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
-        public Bundle()
-        {
-        }
-
         public void PutString(string key, string value)
         {
             values[key] = value;
@@ -26,16 +22,7 @@ namespace Android.OS
     /// <summary>API levels, as named by Android.</summary>
     public enum BuildVersionCodes
     {
-        Lollipop = 21,
-        M = 23,
-        N = 24,
-        O = 26,
-        P = 28,
-        Q = 29,
-        R = 30,
-        S = 31,
         Tiramisu = 33,
-        UpsideDownCake = 34,
     }
 
     public class Build : Java.Lang.Object

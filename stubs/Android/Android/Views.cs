@@ -41,9 +41,6 @@ namespace Android.Views
 
         public class LayoutParams : Java.Lang.Object
         {
-            public const int MatchParent = -1;
-            public const int WrapContent = -2;
-
             public LayoutParams(int width, int height)
             {
                 Width = width;
@@ -118,11 +115,7 @@ namespace Android.Text
     {
         public enum TruncateAt
         {
-            None = 0,
-            Start = 1,
-            Middle = 2,
             End = 3,
-            Marquee = 4,
         }
     }
 }
@@ -131,12 +124,7 @@ namespace Android.Util
 {
     public enum ComplexUnitType
     {
-        Px = 0,
-        Dip = 1,
         Sp = 2,
-        Pt = 3,
-        In = 4,
-        Mm = 5,
     }
 }
 
@@ -145,12 +133,6 @@ namespace Android.Graphics
     /// <summary>An ARGB colour.</summary>
     public struct Color
     {
-        public Color(int argb)
-        {
-            Argb = argb;
-        }
-
-        public int Argb { get; }
     }
 }
 
@@ -183,12 +165,6 @@ namespace Android.Provider
             public static string GetString(ContentResolver resolver, string name)
             {
                 return resolver.GetSystemSetting(name);
-            }
-
-            public static bool PutString(ContentResolver resolver, string name, string value)
-            {
-                resolver.PutSystemSetting(name, value);
-                return true;
             }
         }
     }

@@ -111,11 +111,6 @@ namespace Xamarin.Forms.Platform.Android
             return tcs.Task;
         }
 
-        public static Task InvokeAsync(Action action)
-        {
-            return InvokeAsync<object>(() => { action(); return null; });
-        }
-
         /// <summary>
         /// Waits until the main thread has no work ready (delayed work not yet due does not count).
         /// On the main thread itself it runs the ready work inline. Rethrows work's exception that

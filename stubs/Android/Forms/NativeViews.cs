@@ -1,7 +1,7 @@
 // Stand-in for the renderer attach of Xamarin.Forms' Android platform: where Android creates a
 // renderer for each element on screen, it marks the element platform-enabled, which Forms needs
 // before it measures (GetNativeSize) and lays out children. Attach does that for an element and
-// its descendants, and for descendants added later, until Detach.
+// its descendants, and for descendants added later.
 using Xamarin.Forms;
 
 namespace Xamarin.Forms.Platform.Android
@@ -13,11 +13,6 @@ namespace Xamarin.Forms.Platform.Android
             Enable(root);
             root.DescendantAdded -= OnDescendantAdded;
             root.DescendantAdded += OnDescendantAdded;
-        }
-
-        public static void Detach(Element root)
-        {
-            root.DescendantAdded -= OnDescendantAdded;
         }
 
         private static void OnDescendantAdded(object sender, ElementEventArgs e)
