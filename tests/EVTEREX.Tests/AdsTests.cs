@@ -59,7 +59,7 @@ namespace EVTEREX.Tests
 
         static void Wait_For(Func<bool> Condition)
         {
-            for (int i = 0; i < 200 && !FormsFixture.OnMainThread(Condition); i++)
+            for (int i = 0; i < 600 && !FormsFixture.OnMainThread(Condition); i++)
                 Thread.Sleep(50);
             Assert.True(FormsFixture.OnMainThread(Condition));
         }

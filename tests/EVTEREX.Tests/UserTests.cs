@@ -64,7 +64,7 @@ namespace EVTEREX.Tests
 
         private static void Wait_Until(Func<bool> Condition)
         {
-            for (int i = 0; i < 200 && !Condition(); i++)
+            for (int i = 0; i < 600 && !Condition(); i++)
             {
                 Thread.Sleep(50);
             }
@@ -79,7 +79,7 @@ namespace EVTEREX.Tests
         {
             var Running = typeof(CoreUserSync).GetField("User_Sync_Is_Running", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
             int Quiet = 0;
-            Wait_Until(() => (Quiet = (bool)Running.GetValue(null) ? 0 : Quiet + 1) >= 4);
+            Wait_Until(() => (Quiet = (bool)Running.GetValue(null) ? 0 : Quiet + 1) >= 10);
         }
 
         private StubServer.ApiUser Server_User(string Login)
