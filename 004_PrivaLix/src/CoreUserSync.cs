@@ -113,11 +113,7 @@ namespace PrivaLix
                     List<table_picture_list> Picture_List_To_Get = new List<table_picture_list>();
                     if (Return_Dictionary.ContainsKey("Picture_List_From_DB_Return")){
                         foreach (table_picture_list Picture_Item in ((JArray)Return_Dictionary["Picture_List_From_DB_Return"]).ToObject<List<table_picture_list>>()){
-                            if (CoreDB.Query<table_picture_list>("select * from picture_list where Picture_ID=?", Picture_Item.Picture_ID).Count > 0){
-                                CoreDB.Update(Picture_Item);
-                            } else {
-                                CoreDB.InsertOrReplace(Picture_Item);
-                            }
+                            CoreDB.InsertOrReplace(Picture_Item);
                             if (!CorePictureHelper.Picture_Exist(Picture_Item.Picture_Path_Local)){
                                 Picture_List_To_Get.Add(Picture_Item);
                             }
