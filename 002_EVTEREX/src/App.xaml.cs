@@ -41,6 +41,10 @@ namespace EVTEREX
                 PrivaLix.CoreDB.Initialize();
                 PrivaLix.debug.CorePerformance.Track("App onCreate CoreDB", false);
 
+                PrivaLix.debug.CorePerformance.Track("App onCreate CoreRunMigration", true);
+                PrivaLix.CoreRunMigration.Initialize();
+                PrivaLix.debug.CorePerformance.Track("App onCreate CoreRunMigration", false);
+
                 PrivaLix.debug.CorePerformance.Track("App onCreate DoAfterInit", true);
                 ic_class.classSystem.DoAfterInit();
                 PrivaLix.debug.CorePerformance.Track("App onCreate DoAfterInit", false);

@@ -98,7 +98,14 @@ namespace EVTEREX.Droid
 
             NotificationCenter.Current.NotificationTapped += e => CoreNotification_Open.Delegate(e);
             CrossFirebasePushNotification.Current.OnTokenRefresh += (s, p) => CoreNotification_Center.Notification_Token_CoU(p);
-            CrossFirebasePushNotification.Current.OnNotificationReceived += (s, p) => NotificationAction.Received(p);
+            // The library's handler runs the core's actions first and hands the rest to the app's.
+            CrossFirebasePushNotification.Current.OnNotificationReceived += (s, p) =>
+            {
+                if (CoreNotification_Received.Received(p))
+                {
+                    NotificationAction.Received(p);
+                }
+            };
         }
 
         /// <summary>

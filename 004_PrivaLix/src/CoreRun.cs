@@ -690,7 +690,7 @@ namespace PrivaLix
                     if (Cache_Key != "Ads_Allowed_Show")
                     {
                         Type Default_Type = App_Cache_Def.Value.GetType();
-                        CoreRun.SaveType(Cache_Key, App_Cache_Def.Value, Default_Type);
+                        CoreRun.SaveType(Cache_Key, App_Cache_Def.Value, Default_Type, false);
                     }
                 }
 
@@ -698,7 +698,7 @@ namespace PrivaLix
                 {
                     String Cache_Key = Core_Cache_Def.Key;
                     Type Default_Type = Core_Cache_Def.Value.GetType();
-                    CoreRun.SaveType(Cache_Key, Core_Cache_Def.Value, Default_Type);
+                    CoreRun.SaveType(Cache_Key, Core_Cache_Def.Value, Default_Type, false);
 
                 }
             }

@@ -94,7 +94,9 @@ namespace AndroidHost
             // The app's own storage on the phone: everything under the data folder.
             Xamarin.Essentials.FileSystem.AppDataDirectory = DataDir;
             PCLStorage.FileSystem.Root_Path = DataDir;
-            AndroidPlatformServices.UserStoreDirectory = DataDir;
+            // The app's isolated store (Forms' Application.Properties, System.IO.IsolatedStorage)
+            // lies under LocalApplicationData: the data dir, fixed by the first store a process opens.
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.GetFullPath(DataDir));
             FirebasePushNotificationManager.Token_File = Path.Combine(DataDir, "firebase_token");
 
             ActivityHost.Current = this;
@@ -118,7 +120,7 @@ namespace AndroidHost
             MainThreadQueue.UnhandledException += e => active?.Report("» the app crashed: " + e);
             AndroidPlatformServices.UriOpened += uri => active?.Report("» opened " + uri);
             AndroidPlatformServices.QuitRequested += () => active?.Report("» the app asked to quit");
-            Xamarin.Essentials.DeviceOutput.Performed += line => active?.Remember(line);
+            Xamarin.Essentials.DeviceOutput.Performed += line => active?.Report(line);
         }
 
         static Type FindLauncherActivity()

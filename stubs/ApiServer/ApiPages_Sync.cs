@@ -32,7 +32,6 @@ namespace StubServer
         JObject Page_User_Sync(ApiRequest Request, ApiUser User)
         {
             string Sync_DateTime = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.fffZ");
-            var Delete_ID_Return = new Dictionary<string, List<int>>();
 
             foreach (KeyValuePair<string, string> Field in Request.Form)
             {
@@ -54,7 +53,7 @@ namespace StubServer
                 {
                     continue;
                 }
-                Delete_ID_Return[Table] = Sync_Table(User, Table, Rows.OfType<JObject>(), Sync_DateTime);
+                Sync_Table(User, Table, Rows.OfType<JObject>(), Sync_DateTime);
             }
 
             string App_Cache_Text = Request.Get("App_Cache_List");
@@ -77,11 +76,11 @@ namespace StubServer
             User.User_Last_Sync_DateTime = DateTime.UtcNow;
 
             JObject Answer = Ok();
-            foreach (string Table in User.Table_List.Keys.Union(Delete_ID_Return.Keys).ToList())
+            foreach (string Table in User.Table_List.Keys.Union(User.Table_Deleted_List.Keys).ToList())
             {
-                if (Delete_ID_Return.TryGetValue(Table, out List<int> Delete_IDs) && Delete_IDs.Count > 0)
+                if (User.Table_Deleted_List.TryGetValue(Table, out Dictionary<string, int> Deleted) && Deleted.Count > 0)
                 {
-                    Answer[Table + "_Delete_ID_Return"] = new JArray(Delete_IDs);
+                    Answer[Table + "_Delete_ID_Return"] = new JArray(Deleted.Values.Distinct());
                 }
                 if (User.Table_List.TryGetValue(Table, out List<JObject> Stored) && Stored.Count > 0)
                 {
@@ -99,9 +98,9 @@ namespace StubServer
         }
 
         /// <summary>
-        /// Stores the rows one device sent; returns the IDs that device must delete.
+        /// Stores the rows one device sent; a deleted row is kept by its hash in Table_Deleted_List.
         /// </summary>
-        List<int> Sync_Table(ApiUser User, string Table, IEnumerable<JObject> Rows, string Sync_DateTime)
+        void Sync_Table(ApiUser User, string Table, IEnumerable<JObject> Rows, string Sync_DateTime)
         {
             if (!User.Table_List.TryGetValue(Table, out List<JObject> Stored))
             {
@@ -111,8 +110,6 @@ namespace StubServer
             {
                 Deleted = User.Table_Deleted_List[Table] = new Dictionary<string, int>();
             }
-            var Delete_IDs = new List<int>();
-
             foreach (JObject Row in Rows)
             {
                 JProperty Hash_Field = Row.Properties().FirstOrDefault(p => p.Name.EndsWith("_Hash_For_Server", StringComparison.Ordinal));
@@ -136,7 +133,6 @@ namespace StubServer
                     {
                         Deleted[Hash] = Row_ID;
                     }
-                    Delete_IDs.Add(Row_ID);
                     continue;
                 }
 
@@ -159,7 +155,6 @@ namespace StubServer
                     Stored.Add(Saved);
                 }
             }
-            return Delete_IDs;
         }
 
         JObject Page_Picture_Upload(ApiRequest Request, ApiUser User)

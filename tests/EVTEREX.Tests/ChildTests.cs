@@ -97,6 +97,13 @@ namespace EVTEREX.Tests
             Assert.Equal(225m + 150m + 100m, Sorted[3].Child_Benefit_Amount_Sum);
             Assert.Equal(219m + 225m + 250m + 3 * 150m + 100m, (decimal)Result["Child_Benefit_Sum"]);
             Assert.Equal(3 * 150m, (decimal)Result["Child_Benefit_Bonus_Sum"]);
+
+            // A bonus month in the third place counts as the first two do.
+            DateTime Next = Today.AddMonths(1);
+            CoreRun.Save<string>("Month_Bonus_3", Next.ToString("yyyy-MM"));
+            CoreRun.Save<int>("Month_Bonus_3_Amount", 100);
+            Result = classCalculateChildBenefit.Child_List_Enrich(Children, Next.Year, Next.Month, Next.AddDays(1));
+            Assert.Equal(3 * 100m, (decimal)Result["Child_Benefit_Bonus_Sum"]);
         }
 
         [Fact]

@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Text.RegularExpressions;
+using System.Xml;
 using AndroidHost;
 using EVTEREX.ic_db;
 using PrivaLix;
@@ -339,6 +342,9 @@ namespace EVTEREX.Tests
 
             Phone.Run("push data={\"title\":\"Default\",\"message\":\"Default\",\"payload\":{\"Action\":\"Notify_New_News\"}}");
             Assert.Contains("News — There is news about child benefit.", Phone.Run("notifications"));
+            // The library's own actions come first; Notify_Just_Show is shown by it as sent.
+            Phone.Run("push data={\"title\":\"Hello\",\"message\":\"Just shown\",\"payload\":{\"Action\":\"Notify_Just_Show\"}}");
+            Assert.Contains("Hello — Just shown", Phone.Run("notifications"));
 
             System.Threading.Tasks.Task<string> Crop = PrivaLix.DorroVo.CropperEvents.Instance.Wait_For_Result();
             var Result = new Android.Content.Intent().PutExtra(TheArtOfDev.Edmodo.Cropper.CropImage.CropImageExtraResult, "file:///pictures/crop_photo.png");
@@ -383,6 +389,33 @@ namespace EVTEREX.Tests
 
             Assert.DoesNotContain("Save end number", Again);
             Assert.Contains("Anna Birthday", Again);
+        }
+
+        [Fact]
+        public void Settings_of_the_old_property_store_are_carried_over_at_the_start()
+        {
+            // A first start makes the phone's isolated store; then the folder is new again but for it.
+            string Data_Dir = Path.Combine(Path.GetTempPath(), "evterex-migration-" + Guid.NewGuid().ToString("N"));
+            Run_Phone(Data_Dir);
+            string Store = Directory.GetDirectories(Path.Combine(Data_Dir, "IsolatedStorage"), "AppFiles", SearchOption.AllDirectories).Single();
+            foreach (string Data_File in Directory.GetFiles(Data_Dir))
+            {
+                File.Delete(Data_File);
+            }
+            // An update from the version that kept its settings in Forms' Application.Properties,
+            // written as Forms' serializer writes them.
+            using (Stream Old_Store = File.Create(Path.Combine(Store, "PropertyStore.forms")))
+            using (var Writer = XmlDictionaryWriter.CreateBinaryWriter(Old_Store))
+            {
+                new DataContractSerializer(typeof(Dictionary<string, object>)).WriteObject(Writer, new Dictionary<string, object> { ["Child_Benefit_End_Number"] = "7" });
+            }
+
+            string Started = Run_Phone(Data_Dir, "menu", "tap Settings", "tap General");
+
+            Assert.DoesNotContain("Save end number", Started);
+            Assert.Contains("Picker: 7", Started);
+            Assert.Equal("True", (string)Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(Data_Dir, "preferences.json")))["CoreRunMigrationChecked"][1]);
+            Assert.False(File.Exists(Path.Combine(Store, "PropertyStore.forms")));
         }
     }
 }

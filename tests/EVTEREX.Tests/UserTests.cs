@@ -130,12 +130,17 @@ namespace EVTEREX.Tests
             Register("anna", "secret1");
             Assert.Equal("anna", CoreRun.Get<string>("User_Login"));
             Assert.Equal(Server_User("anna").User_ID, CoreRun.Get<int>("User_ID"));
+            Wait_Until_No_Sync_Runs();
+            CoreRun.Save<string>("Child_Benefit_End_Number", "7");
+            Wait_Until(() => (string)Server_User("anna").App_Cache_List.GetValueOrDefault("Child_Benefit_End_Number") == "7");
 
+            // The log-out wipe is not the user's change: the digit comes back with the next login.
             CoreUserMaster.User_Logout();
             Log_In("anna", "secret1");
             Assert.Equal(Server_User("anna").User_ID, CoreRun.Get<int>("User_ID"));
             Wait_Until(() => CoreUserSync.Get_Last_DateTime() != DateTime.MinValue);
             Wait_Until_No_Sync_Runs();
+            Assert.Equal("7", CoreRun.Get<string>("Child_Benefit_End_Number"));
 
             // Bought "no ads": a syncable setting, so it goes to the backend.
             CoreRun.Save<bool>("Ads_Allowed_Show", false);

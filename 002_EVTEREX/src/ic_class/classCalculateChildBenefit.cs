@@ -53,8 +53,8 @@ namespace EVTEREX.ic_class
 
             try
             {
-                // Dictionary.Add throws if both bonus keys hold the same month. The catch below
-                // would then leave the result empty.
+                // Dictionary.Add throws if two of the three bonus keys hold the same month. The
+                // catch below would then leave the result empty.
                 Dictionary<string, int> Month_Bonus_Dictionary = new Dictionary<string, int>();
                 string Month_Bonus1 = CoreRun.Get<string>("Month_Bonus_1");
                 Int32 Month_Bonus1_Amount = CoreRun.Get<Int32>("Month_Bonus_1_Amount");
@@ -62,6 +62,9 @@ namespace EVTEREX.ic_class
                 string Month_Bonus2 = CoreRun.Get<string>("Month_Bonus_2");
                 Int32 Month_Bonus2_Amount = CoreRun.Get<Int32>("Month_Bonus_2_Amount");
                 Month_Bonus_Dictionary.Add(Month_Bonus2, Month_Bonus2_Amount);
+                string Month_Bonus3 = CoreRun.Get<string>("Month_Bonus_3");
+                Int32 Month_Bonus3_Amount = CoreRun.Get<Int32>("Month_Bonus_3_Amount");
+                Month_Bonus_Dictionary.Add(Month_Bonus3, Month_Bonus3_Amount);
 
 
                 // The 2021 rates are the default for any year not matched below, including years

@@ -1,7 +1,9 @@
 // Stand-in for the isolated store that Xamarin.Forms' Android platform hands out
-// (GetUserStoreForApplication; Application.Properties lives there): a folder of plain files.
+// (GetUserStoreForApplication; Application.Properties lives there): the app's own
+// System.IO.IsolatedStorage store, as on a phone, which the phone keeps under its data dir.
 using System;
 using System.IO;
+using System.IO.IsolatedStorage;
 using System.Threading.Tasks;
 using Xamarin.Forms.Internals;
 
@@ -9,38 +11,27 @@ namespace Xamarin.Forms.Platform.Android
 {
     internal class AndroidIsolatedStorageFile : IIsolatedStorageFile
     {
-        private readonly string root;
-
-        public AndroidIsolatedStorageFile(string root)
-        {
-            this.root = root;
-            Directory.CreateDirectory(root);
-        }
-
-        private string Full(string path)
-        {
-            return Path.Combine(root, path);
-        }
+        private readonly IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication();
 
         public Task CreateDirectoryAsync(string path)
         {
-            Directory.CreateDirectory(Full(path));
+            store.CreateDirectory(path);
             return Task.CompletedTask;
         }
 
         public Task<bool> GetDirectoryExistsAsync(string path)
         {
-            return Task.FromResult(Directory.Exists(Full(path)));
+            return Task.FromResult(store.DirectoryExists(path));
         }
 
         public Task<bool> GetFileExistsAsync(string path)
         {
-            return Task.FromResult(File.Exists(Full(path)));
+            return Task.FromResult(store.FileExists(path));
         }
 
         public Task<DateTimeOffset> GetLastWriteTimeAsync(string path)
         {
-            return Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
+            return Task.FromResult(store.GetLastWriteTime(path));
         }
 
         public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access)
@@ -50,7 +41,7 @@ namespace Xamarin.Forms.Platform.Android
 
         public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share)
         {
-            return Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
+            return Task.FromResult<Stream>(store.OpenFile(path, mode, access, share));
         }
     }
 }
