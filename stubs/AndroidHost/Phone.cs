@@ -96,7 +96,7 @@ namespace AndroidHost
             PCLStorage.FileSystem.Root_Path = DataDir;
             // The app's isolated store (Forms' Application.Properties, System.IO.IsolatedStorage)
             // lies under LocalApplicationData: the data dir, fixed by the first store a process opens.
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.GetFullPath(DataDir));
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", DataDir);
             FirebasePushNotificationManager.Token_File = Path.Combine(DataDir, "firebase_token");
 
             ActivityHost.Current = this;
