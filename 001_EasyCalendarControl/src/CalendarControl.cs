@@ -72,8 +72,14 @@ namespace EasyCalendarControl
             // then raise DateChanged, so handlers see the redrawn state.
             set
             {
-                SetValue(DateProperty, value);
+                if (!value.Equals(Date))
+                {
+                    // A changed value raises DTPropertyChanged, which runs this setter again to redraw.
+                    SetValue(DateProperty, value);
+                    return;
+                }
                 CreateDate();
+                Calendar_Redraw_Marker();
                 OnPropertyChanged("Date");
                 Month_Name_Label.Text = Month_Name;
                 MOn_Date_Changed();
@@ -653,6 +659,10 @@ namespace EasyCalendarControl
                 {
                     Content_Grid.Children.Remove(Old_Cell);
                 }
+                while (CalendarControlModelMe.Calendar_Week_List_OC.Count > 1)
+                {
+                    CalendarControlModelMe.Calendar_Week_List_OC.RemoveAt(CalendarControlModelMe.Calendar_Week_List_OC.Count - 1);
+                }
                 CalendarControlModelMe.Day_Position_Dictonary.Clear();
                 for (var Week = 1; Week <= this.DrawLines; Week++)
                 {
@@ -880,7 +890,8 @@ namespace EasyCalendarControl
             }
 
             // Markers can only be placed after Calendar_Redraw has filled Day_Position_Dictonary.
-            // A marker list set before any date is drawn therefore marks nothing.
+            // A marker list set before any date is drawn marks nothing until the Date setter
+            // redraws the markers.
             if (CalendarControlModelMe.Day_Position_Dictonary.Count > 0)
             {
                 foreach (Date_Position position in CalendarControlModelMe.Day_Position_Dictonary)

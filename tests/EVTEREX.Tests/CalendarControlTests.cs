@@ -41,10 +41,17 @@ namespace EVTEREX.Tests
                 Assert.Equal(new DateTime(2024, 10, 1), control.Date);
                 Assert.Equal(1, Grid.GetColumn(Cell(control, "1")));   // October 2024: a Tuesday
                 Assert.Equal(5, DayGrid(control).Children.Max(Grid.GetRow));   // five rows, none left over
+                int Date_Changes = 0;
+                control.DateChanged += (s, e) => Date_Changes++;
                 Tap(control, 0);
                 Tap(control, 0);
                 Assert.Equal(new DateTime(2024, 8, 1), control.Date);
                 Assert.Equal(3, Grid.GetColumn(Cell(control, "1")));   // August 2024: a Thursday
+                Assert.Equal(2, Date_Changes);
+
+                // Back in September the marker shows again.
+                Tap(control, 2);
+                Assert.Equal(MarkerBackground, Cell(control, "18").BackgroundColor);
             });
         }
 
