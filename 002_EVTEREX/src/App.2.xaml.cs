@@ -312,7 +312,7 @@ namespace EVTEREX
             {
                 Setters =
                 {
-                    new Setter { Property = Grid.HeightProperty, Value = 0d },
+                    new Setter { Property = Grid.HeightRequestProperty, Value = 0d },
                 }
             };
             Resources.Add("Calender_Day_Title_Height", SourceStyleCalenderDayTitleHeight);
