@@ -100,7 +100,7 @@ namespace EVTEREX
                 empty = true;
             }
 
-            App.Refresh_Child_List();
+            await App.Refresh_Child_List();
 
             bool child_in_list = false;
 
@@ -180,7 +180,7 @@ namespace EVTEREX
 
                 // The collection is built off-thread and swapped in whole on the main thread, so
                 // bound views see one change.
-                MainThread.BeginInvokeOnMainThread(() =>
+                await MainThread.InvokeOnMainThreadAsync(() =>
                 {
                     evnetixmodel.Pagemodel_Holder.Pagemodel_Global_Instance.Child_List_OC = Child_List_OC;
                 });

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
+using System.Threading;
+using System.Threading.Tasks;
 using EVTEREX.evnetix;
 using EVTEREX.evnetixmodel;
 using EVTEREX.ic_class;
@@ -11,6 +13,7 @@ using PrivaLix;
 using PrivaLix.config;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
 using Xunit;
 
 namespace EVTEREX.Tests
@@ -104,6 +107,23 @@ namespace EVTEREX.Tests
             CoreRun.Save<int>("Month_Bonus_3_Amount", 100);
             Result = classCalculateChildBenefit.Child_List_Enrich(Children, Next.Year, Next.Month, Next.AddDays(1));
             Assert.Equal(3 * 100m, (decimal)Result["Child_Benefit_Bonus_Sum"]);
+        }
+
+        [Fact]
+        public void A_first_child_brought_by_a_background_refresh_is_counted_after_the_list_is_swapped()
+        {
+            AppTests.Start_App();
+            CoreDB.Insert(new table_child_list { Child_Name = "Mia", Child_Birth_Date = DateTime.Today.AddYears(-4), Child_Status_For_Server = "Active" });
+
+            // A sync refreshes the children from a worker thread, as CoreUserSync does.
+            Task.Run(() => App.Refresh_Child_Content()).Wait();
+            for (int i = 0; i < 20 && !CoreRun.Get<bool>("Hash_Child_In_List"); i++)
+            {
+                Thread.Sleep(100);
+                MainThreadQueue.RunUntilIdle();
+            }
+
+            Assert.True(CoreRun.Get<bool>("Hash_Child_In_List"));
         }
 
         [Fact]
