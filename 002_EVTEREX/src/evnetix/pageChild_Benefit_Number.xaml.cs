@@ -80,6 +80,7 @@ namespace EVTEREX.evnetix
                 }
                 else
                 { 
+                    Number = Number.Trim();
                     if (Number.Length > 1)
                     {
                         // Keeps only the final character: the length argument reduces to 1, so
