@@ -34,7 +34,7 @@ namespace EVTEREX.evnetix
                 // Ads
                 if (CoreRun.Get<bool>("Ads_Allowed_Show"))
                 {
-                    Task.Run(async () =>
+                    MainThread.BeginInvokeOnMainThread(() =>
                     {
                         // Banner
                         AdsBanner BottomBannerView = new AdsBanner
