@@ -30,8 +30,8 @@ namespace EVTEREX.evnetix
                 CoreRun.Call_Stats("New_Documents_Page");
                 if (CoreRun.Get<bool>("Ads_Allowed_Show"))
                 {
-                    // The banner is created and added to AdBannerLayout on a worker thread, unlike
-                    // the text ad, which is added through the main thread.
+                    // The banner is created on a worker thread and added to AdBannerLayout through
+                    // the main thread, as the text ad is added to its layout.
                     Task.Run(async () =>
                     {
                         var _banner = new AdsBanner
@@ -40,7 +40,10 @@ namespace EVTEREX.evnetix
                             HeightRequest = 75,
                             BackgroundColor = (Color)Application.Current.Resources["AppBackground"]
                         };
-                        AdBannerLayout.Children.Add(_banner);
+                        MainThread.BeginInvokeOnMainThread(() =>
+                        {
+                            AdBannerLayout.Children.Add(_banner);
+                        });
                     });
 
                 }
