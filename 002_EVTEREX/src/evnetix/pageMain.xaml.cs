@@ -61,10 +61,10 @@ namespace EVTEREX.evnetix {
                     thisMain.ToolbarItems.Clear();
                 }
 
-                // The banner is built on a background task; adding it to AdBannerLayout from there
-                // relies on the platform tolerating off-main-thread UI changes.
+                // The banner is built and added to AdBannerLayout on the main thread after the
+                // constructor returns.
                 if (!CrossCoreAds.HideAds()) {
-                    Task.Run(async () => {
+                    Device.BeginInvokeOnMainThread(() => {
                         CorePerformance.Track("pageMain Ads Banner Background", true);
                         AdsBanner adsBanner = new AdsBanner();
                         adsBanner.VerticalOptions = LayoutOptions.StartAndExpand;
