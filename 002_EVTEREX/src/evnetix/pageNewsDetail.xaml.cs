@@ -35,9 +35,8 @@ namespace EVTEREX.evnetix
 
                 if(CoreRun.Get<Boolean>("Ads_Allowed_Show", null, false))
                 {
-                    // The banner is built on a background thread and added to AdBannerLayout from
-                    // there, off the UI thread.
-                    Task.Run(async () => {
+                    // The banner is built and added to AdBannerLayout on the UI thread.
+                    Device.BeginInvokeOnMainThread(() => {
                        
                         AdsBanner mAdsBanner = new AdsBanner
                         {
