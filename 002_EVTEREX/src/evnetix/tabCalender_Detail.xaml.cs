@@ -200,8 +200,9 @@ namespace EVTEREX.evnetix
             }
 
             // The monthly sums are cached per Calendar_Date and worked out only when the stored
-            // sum is empty. Later changes reach the page only through whatever clears these keys.
-            if (String.IsNullOrWhiteSpace(PrivaLix.CoreRun.Get<string>("Child_Benefit_" + Calendar_Date + "_Sum")))
+            // sum is empty and a pay date row has been found. Later changes reach the page only
+            // through whatever clears these keys.
+            if (Calendar_Date_Year > 0 && String.IsNullOrWhiteSpace(PrivaLix.CoreRun.Get<string>("Child_Benefit_" + Calendar_Date + "_Sum")))
             {
                 // This depends on Calendar_Date_Year, Calendar_Date_Month and Child_Pay_Date set
                 // by Refresh_Child_Benefit_End_Number_View, so the constructor and the handlers
@@ -236,12 +237,12 @@ namespace EVTEREX.evnetix
                 }
                 Child_Benefit_Date_Bonus = CoreClock.getDate(Child_Benefit_Date, CoreClock.Clock_Format_Local, App.CultureInfoDE);
 
-                if(ConfigProject.Child_Bonus_Payout_List.ContainsKey(Calendar_Date))
+                if(ConfigProject.Child_Bonus_Payout_List.ContainsKey(Calendar_Date) && int.TryParse(Child_Benefit_End_Number, out int Child_Benefit_End_Index))
                 {
                     // Child_Bonus_Payout_List, when it has this month, overrides the derived bonus
-                    // date. The entry is indexed by the end number parsed as an int, so an empty
-                    // or non-numeric end number makes int.Parse throw here.
-                    Child_Benefit_Date = DateTime.ParseExact(ConfigProject.Child_Bonus_Payout_List[Calendar_Date][int.Parse(Child_Benefit_End_Number)], "yyyy-MM-dd", App.CultureInfoDE);
+                    // date. The entry is indexed by the end number parsed as an int; an empty
+                    // or non-numeric end number keeps the derived date.
+                    Child_Benefit_Date = DateTime.ParseExact(ConfigProject.Child_Bonus_Payout_List[Calendar_Date][Child_Benefit_End_Index], "yyyy-MM-dd", App.CultureInfoDE);
                     Child_Benefit_Date_Bonus = CoreClock.getDate(Child_Benefit_Date, CoreClock.Clock_Format_Local, App.CultureInfoDE);
                 }
 
