@@ -37,6 +37,7 @@ namespace EVTEREX.evnetix
 			catch (Exception ez)
 			{
 				CoreExceptionHandler.SentryException(ez);
+				(sender as ButtonWithBusyIndicator)?.ButtonClickEnd();
 			}
 
 		}

@@ -66,6 +66,8 @@ namespace EVTEREX.evnetix
             {
 
                 CoreExceptionHandler.SentryException(ex);
+
+                (sender as ButtonWithBusyIndicator)?.ButtonClickEnd();
             
 
             }
