@@ -31,6 +31,21 @@ namespace EVTEREX.Tests
         }
 
         [Fact]
+        public void First_start_keeps_the_last_digit_of_a_number_typed_with_a_trailing_space()
+        {
+            Start_App();
+
+            FormsFixture.OnMainThread(() =>
+            {
+                var First_Start = EVTEREX.evnetixmodel.Pagemodel_Holder.Pagemodel_First_Start_Instance;
+                First_Start.Child_Benefit_End_Number_Entry = "12345 ";
+                First_Start.Child_Benefit_End_Number_Set_Command.Execute(null);
+            });
+
+            Assert.Equal("5", CoreRun.Get<string>("Child_Benefit_End_Number"));
+        }
+
+        [Fact]
         public void Month_shows_the_payout_day_of_the_digit_and_the_account_day_after_on_a_working_day()
         {
             Start_App();

@@ -106,6 +106,7 @@ namespace EVTEREX.evnetixmodel
                             // Only the last character is kept; for example "1234" becomes "4".
                             // Writing back through the property raises a change, so the entry
                             // shows the trimmed value.
+                            Child_Benefit_End_Number_Entry = Child_Benefit_End_Number_Entry.Trim();
                             if (Child_Benefit_End_Number_Entry.Length > 1)
                             {
                                 Child_Benefit_End_Number_Entry = Child_Benefit_End_Number_Entry.Substring(Child_Benefit_End_Number_Entry.Length - 1, Child_Benefit_End_Number_Entry.Length - (Child_Benefit_End_Number_Entry.Length - 1));
