@@ -134,7 +134,7 @@ namespace EVTEREX.evnetixmodel
             }
         }
 
-        private ObservableCollection<ic_helper.TabItem> Tab_Page_List
+        public ObservableCollection<ic_helper.TabItem> Tab_Page_List
         {
             get
             {
