@@ -154,7 +154,7 @@ namespace EVTEREX.evnetixmodel
                     // first entry.
                     if (!Tabs.ContainsKey(date_title))
                     {
-                        Tabs.Add(date_title, new ic_tabmodel.tabmodelCalender_Month_Detail(new DateTime(date.Year, date.Month, 1)));
+                        Tabs.Add(date_title, new ic_tabmodel.tabmodelCalender_Month_Detail(new DateTime(date.Year, i, 1)));
                     }
                 }
                 // This comes after the September to December loop, so those titles keep the
@@ -170,7 +170,7 @@ namespace EVTEREX.evnetixmodel
 
                 if (!Tabs.ContainsKey(date_title))
                 {
-                    Tabs.Add(date_title, new ic_tabmodel.tabmodelCalender_Month_Detail(new DateTime(date.Year, date.Month, 1)));
+                    Tabs.Add(date_title, new ic_tabmodel.tabmodelCalender_Month_Detail(new DateTime(date.Year, i, 1)));
                 }
             }
 
