@@ -47,7 +47,7 @@ namespace EVTEREX.ic_tabmodel
                 
                 // Only the earliest day of the month for this pay number is used.
                 var Calendar_List = CoreDB.Query<table_pay_date_list>("select * from pay_date_list where Pay_Date like ? and Child_Pay_Number=? order by Pay_Date_Day ASC limit 1", Calendar_Date_Short + "%", Child_Pay_Number);
-                if (Calendar_List.Count >= 0)
+                if (Calendar_List.Count > 0)
                 {
                     Calendar_Detail_Child_Pay_Date       = DateTime.ParseExact(Calendar_List[0].Pay_Date, "yyyy-MM-dd", App.CultureInfoDE);
                     var Payout_Date = Calendar_Detail_Child_Pay_Date;
@@ -71,11 +71,11 @@ namespace EVTEREX.ic_tabmodel
                 }
                     
                 // Berechnung neu durchführen
-                if (string.IsNullOrWhiteSpace(CoreRun.Get<string>("Child_Benefit_" + Calendar_Date_Short + "_Sum", null)))
+                if (Calendar_List.Count > 0 && string.IsNullOrWhiteSpace(CoreRun.Get<string>("Child_Benefit_" + Calendar_Date_Short + "_Sum", null)))
                 {
-                    // Computes only when no sum is cached for this month. It works on a copy of
-                    // the global child list and uses the account date, not the payout date. The
-                    // bonus sum is saved together with the sum.
+                    // Computes only when a pay date row was found and no sum is cached for this
+                    // month. It works on a copy of the global child list and uses the account
+                    // date, not the payout date. The bonus sum is saved together with the sum.
                     var Calculate_Now = classCalculateChildBenefit.Child_List_Enrich(
                         new ObservableCollection<viewmodelChild_List_Row>(Pagemodel_Holder.Pagemodel_Global_Instance.Child_List_OC),
                         Calendar_Date.Year,
@@ -108,11 +108,11 @@ namespace EVTEREX.ic_tabmodel
                     var Bonus_Date_Text = CoreClock.getDate(Bonus_Date, CoreClock.Clock_Format_Local, App.CultureInfoDE);
                         
                     // A configured payout list for the month replaces the default date. It is
-                    // indexed by the pay number parsed as an int, so an empty pay number throws
-                    // here and no notice is shown.
-                    if (ConfigProject.Child_Bonus_Payout_List.ContainsKey(Calendar_Date_Short))
+                    // indexed by the pay number parsed as an int; an empty pay number keeps the
+                    // default date.
+                    if (ConfigProject.Child_Bonus_Payout_List.ContainsKey(Calendar_Date_Short) && Int32.TryParse(Child_Pay_Number, out int Child_Pay_Index))
                     {
-                        Bonus_Date = DateTime.ParseExact(ConfigProject.Child_Bonus_Payout_List[Calendar_Date_Short][Int32.Parse(Child_Pay_Number)],"yyyy-MM-dd", App.CultureInfoDE);
+                        Bonus_Date = DateTime.ParseExact(ConfigProject.Child_Bonus_Payout_List[Calendar_Date_Short][Child_Pay_Index],"yyyy-MM-dd", App.CultureInfoDE);
                         Bonus_Date_Text = CoreClock.getDate(Bonus_Date, CoreClock.Clock_Format_Local, App.CultureInfoDE);
                     }
                 
