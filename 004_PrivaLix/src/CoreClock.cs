@@ -52,10 +52,10 @@ namespace PrivaLix
         /// </summary>
         public static long TotalSecondsLeft(DateTime input, int Clock_Format_Requested)
         {
-            // Under UTC the input becomes local here, but DateTimeNow below returns UtcNow.
-            // Subtract ignores Kind, so the two sides are then in different zones.
+            // Under UTC the input becomes local here, so it is compared with local now.
+            // Subtract ignores Kind, so the two sides must be in the same zone.
             if (Clock_Format_Requested == Clock_Format_UTC) { input = input.ToLocalTime(); }
-            return (long)input.Subtract(DateTimeNow(Clock_Format_Requested)).TotalSeconds;
+            return (long)input.Subtract(Clock_Format_Requested == Clock_Format_UTC ? DateTime.Now : DateTimeNow(Clock_Format_Requested)).TotalSeconds;
         }
 
         public static string getDate(DateTime input, int Clock_Format_Requested)
@@ -404,9 +404,8 @@ namespace PrivaLix
         {
             CoreLog.debug("CoreClock getMonthName culture " + Clock_CultureInfo.TextInfo.CultureName, false);
             if (Clock_Format_Requested == Clock_Format_UTC) { input = input.ToLocalTime(); }
-            // ToLocalTime runs a second time. It leaves a Local-kind value alone, but it shifts an
-            // Unspecified value as if it were UTC.
-            return input.ToLocalTime().ToString("MMMM", Clock_CultureInfo);
+            // The value is formatted as it stands after the conversion above.
+            return input.ToString("MMMM", Clock_CultureInfo);
         }
         #endregion
 
