@@ -42,6 +42,8 @@ namespace PrivaLix
                 try
                 {
                     AdsListener adsListener = new AdsListener();
+                    adsListener.AdLoaded += (s, e) => tcs.TrySetResult(true);
+                    adsListener.AdFailedToLoad += (s, e) => tcs.TrySetResult(false);
                     adsListener.AdLoaded += InterstitialListener_OnAdLoaded;
                     adsListener.AdFailedToLoad += InterstitialListener_OnAdFailedToLoad;
 
@@ -55,7 +57,12 @@ namespace PrivaLix
                 catch (Exception ex)
                 {
                     CoreExceptionHandler.SentryCoreB7Exception(ex);
+                    tcs.TrySetResult(false);
                 }
+            }
+            else
+            {
+                tcs.TrySetResult(false);
             }
 
             return Task.WhenAll(tcs.Task);
