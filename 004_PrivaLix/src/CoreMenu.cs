@@ -17,8 +17,8 @@ namespace PrivaLix
     public class CoreMenu 
     {
         /// <summary>
-        /// Guards against a second navigation while one is running. It is reset only on the normal
-        /// path; an exception leaves it true and blocks all later navigation.
+        /// Guards against a second navigation while one is running. It is reset on the normal
+        /// path and when an exception is caught.
         /// </summary>
         static bool Open_Command_Running = false;
 
@@ -185,6 +185,7 @@ namespace PrivaLix
                 }
             }
             catch (Exception e) {
+                Open_Command_Running = false;
                 CoreExceptionHandler.SentryCoreB7Exception(e);
             }
         }

@@ -138,6 +138,9 @@ namespace EVTEREX.Tests
         {
             Start_App();
 
+            // A navigation that fails leaves the menu working.
+            FormsFixture.OnMainThread(() => CoreMenu.Navigate_To(null));
+            Settle();
             FormsFixture.OnMainThread(() => CoreMenu.Navigate_To("settingAboutus"));
             Settle();
             Assert.IsType<pageSettingsAboutUs>(Top_Page());
