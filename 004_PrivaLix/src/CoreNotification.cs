@@ -140,7 +140,7 @@ namespace PrivaLix
                         NotificationId = Ref.Notification_List_ID,
                         Description = Ref.Notification_List_Message,
                         Title = Ref.Notification_List_Title,
-                        ReturningData = Ref.Notification_List_Type,
+                        ReturningData = CoreCoding.SerializeToJson(new Dictionary<string, string> { { "Type", Ref.Notification_List_Type } }),
                         Schedule = new NotificationRequestSchedule
                         {
                             NotifyTime = Ref.Notification_List_DateTime_Local

@@ -24,8 +24,7 @@ namespace PrivaLix
             {
                 return true;
             }
-            // Data that is not valid JSON leaves the dictionary empty, so plain-string data, as
-            // written by Refresh, opens no link.
+            // Data that is not valid JSON leaves the dictionary empty, so it opens no link.
             if (CoreCoding.IsValidJson<Dictionary<string, object>>(e.Request.ReturningData))
             {
                 NoficationRequestData_Dictionary = JsonConvert.DeserializeObject<Dictionary<string, string>>(e.Request.ReturningData);
