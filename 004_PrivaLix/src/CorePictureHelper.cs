@@ -109,7 +109,7 @@ namespace PrivaLix
                     // A file may already exist under the final name. Delete also marks any
                     // picture_list row with that path as "Delete" before the copy overwrites the
                     // file.
-                    Delete(Return_Image);
+                    Task.Run(() => Delete(Return_Image)).Wait();
                     SaveStream(Return_Image, ToStream(Copy_Picture));
 
 
