@@ -25,7 +25,7 @@ namespace PrivaLix
 
                 if (CoreCoding.NeedsURLEncoding(referrer))
                 {
-                    referrer = System.Net.WebUtility.HtmlDecode(referrer);
+                    referrer = System.Net.WebUtility.UrlDecode(referrer);
                 }
             
 
