@@ -465,10 +465,10 @@ namespace PrivaLix
             }
 
             // "REMOVE_IT_NOW" is a sentinel for deletion. It acts only when the key is in the
-            // memory cache. Otherwise nothing is removed and nothing is stored.
+            // memory cache or in preferences. Otherwise nothing is removed and nothing is stored.
             if (Cache_Object.ToString() == "REMOVE_IT_NOW")
             {
-                if (Core_Cache_Data.ContainsKey(Cache_Key))
+                if (Core_Cache_Data.ContainsKey(Cache_Key) || CorePreferences.ContainsKey(Cache_Key))
                 {
                     Core_Cache_Data.Remove(Cache_Key);
                     CorePreferences.Remove(Cache_Key);
@@ -625,8 +625,9 @@ namespace PrivaLix
         }
 
         /// <summary>
-        /// Repair mode: only keys absent from preferences are written, App defaults first, then
-        /// Core defaults. Values already stored survive.
+        /// Repair mode: Cache_Version is raised to the current one; otherwise only keys absent
+        /// from preferences are written, App defaults first, then Core defaults. Values already
+        /// stored survive.
         /// </summary>
         private static void Wipe_Cache_Factory_Setting()
         {
@@ -634,7 +635,7 @@ namespace PrivaLix
             try
             {
 
-                if (!CorePreferences.ContainsKey("Cache_Version"))
+                if (!CorePreferences.ContainsKey("Cache_Version") || CoreRun.Get<Int32>("Cache_Version") < CoreConfig.Cache_Version_Now)
                 {
                     CoreRun.Save<Int32>("Cache_Version", CoreConfig.Cache_Version_Now);
                 }
