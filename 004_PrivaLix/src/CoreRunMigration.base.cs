@@ -103,7 +103,7 @@ namespace PrivaLix
                                 // A microsecond value divided by 1000 becomes a millisecond-scale
                                 // number. For example, 1500000000000000 becomes 1500000000000. The
                                 // next block trims it further to seconds.
-                                App_Cache_Data["First_Start_Timestamp"] = ((long)App_Cache_Data["First_Start_Microtimestamp"]) / 1000;
+                                App_Cache_Data["First_Start_Timestamp"] = long.Parse(App_Cache_Data["First_Start_Microtimestamp"].ToString()) / 1000;
                                 App_Cache_Data.Remove("First_Start_Microtimestamp");
                             }
                             if (App_Cache_Data.ContainsKey("First_Start_Timestamp") == true && App_Cache_Data["First_Start_Timestamp"].ToString() != "REMOVE_IT_NOW")
@@ -115,9 +115,9 @@ namespace PrivaLix
                                 {
                                     App_Cache_Data["First_Start_Timestamp"] = long.Parse(App_Cache_Data["First_Start_Timestamp"].ToString().Remove(Old_First_Start_Count - 3));
                                 }
-                                // The (long) cast only works if the value is already a boxed long.
-                                // An int or string value throws here.
-                                App_Cache_Data["First_Start_DateTime"] = CoreClock.ToDateTimeCorrect((long)App_Cache_Data["First_Start_Timestamp"], CoreClock.Clock_Format_UTC);
+                                // The value is parsed from its text, so a long, int or numeric
+                                // string value all work here.
+                                App_Cache_Data["First_Start_DateTime"] = CoreClock.ToDateTimeCorrect(long.Parse(App_Cache_Data["First_Start_Timestamp"].ToString()), CoreClock.Clock_Format_UTC);
                                 App_Cache_Data.Remove("First_Start_Timestamp");
                             }
 
@@ -130,7 +130,7 @@ namespace PrivaLix
                                 {
                                     App_Cache_Data["First_Start_DateTime"] = long.Parse(App_Cache_Data["First_Start_DateTime"].ToString().Remove(Old_First_Start_Count - 3));
                                 }
-                                App_Cache_Data["First_Start_DateTime"] = CoreClock.ToDateTimeCorrect((long)App_Cache_Data["First_Start_DateTime"], CoreClock.Clock_Format_UTC);
+                                App_Cache_Data["First_Start_DateTime"] = CoreClock.ToDateTimeCorrect(long.Parse(App_Cache_Data["First_Start_DateTime"].ToString()), CoreClock.Clock_Format_UTC);
                             }
 
                             if (App_Cache_Data.ContainsKey("Notification_Show_Vibrate") == true)

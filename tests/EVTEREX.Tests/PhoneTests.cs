@@ -407,7 +407,7 @@ namespace EVTEREX.Tests
             using (Stream Old_Store = File.Create(Path.Combine(Store, "PropertyStore.forms")))
             using (var Writer = XmlDictionaryWriter.CreateBinaryWriter(Old_Store))
             {
-                new DataContractSerializer(typeof(Dictionary<string, object>)).WriteObject(Writer, new Dictionary<string, object> { ["Child_Benefit_End_Number"] = "7" });
+                new DataContractSerializer(typeof(Dictionary<string, object>)).WriteObject(Writer, new Dictionary<string, object> { ["Child_Benefit_End_Number"] = "7", ["First_Start_Timestamp"] = 1500000000 });
             }
 
             string Started = Run_Phone(Data_Dir, "menu", "tap Settings", "tap General");
