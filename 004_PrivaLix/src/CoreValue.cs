@@ -67,11 +67,11 @@ namespace PrivaLix
             {
                 Decimal.TryParse(instring.Replace(',', '.'),NumberStyles.Any,CultureInfo.InvariantCulture, out a);
             }
-            else if (dotsChars.Count() <= 1 && commaChars.Count() > 1)
+            else if (dotsChars.Count() <= 1 && (commaChars.Count() > 1 || instring.LastIndexOf('.') > instring.LastIndexOf(',')))
             {
                 Decimal.TryParse(instring.Replace(",", String.Empty), NumberStyles.Any, CultureInfo.InvariantCulture, out a);
             }
-            else if (commaChars.Count() <= 1 && dotsChars.Count() > 1)
+            else if (commaChars.Count() <= 1 && (dotsChars.Count() > 1 || instring.LastIndexOf(',') > instring.LastIndexOf('.')))
             {
                 Decimal.TryParse(instring.Replace(".", String.Empty).Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out a);
             }
@@ -98,11 +98,11 @@ namespace PrivaLix
             {
                 Double.TryParse(instring.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out a);
             }
-            else if (dotsChars.Count() <= 1 && commaChars.Count() > 1)
+            else if (dotsChars.Count() <= 1 && (commaChars.Count() > 1 || instring.LastIndexOf('.') > instring.LastIndexOf(',')))
             {
                 Double.TryParse(instring.Replace(",", String.Empty), NumberStyles.Any, CultureInfo.InvariantCulture, out a);
             }
-            else if (commaChars.Count() <= 1 && dotsChars.Count() > 1)
+            else if (commaChars.Count() <= 1 && (dotsChars.Count() > 1 || instring.LastIndexOf(',') > instring.LastIndexOf('.')))
             {
                 Double.TryParse(instring.Replace(".", String.Empty).Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out a);
             }
