@@ -13,10 +13,9 @@ namespace PrivaLix.ads
     public class Adview : ContentView
     {
         /// <summary>
-        /// The backing field is static, so every Adview shares one placement ID and the last value
-        /// set applies to all of them.
+        /// Each Adview keeps its own placement ID.
         /// </summary>
-        private static String placement_ID = "";
+        private String placement_ID = "";
         public String Placement_ID
         {
             get
@@ -49,7 +48,7 @@ namespace PrivaLix.ads
             }
         }
 
-        private static AdsListener adListener = null;
+        private AdsListener adListener = null;
         public AdsListener AdListener
         {
             get
@@ -65,7 +64,7 @@ namespace PrivaLix.ads
             }
         }
 
-        private static String subCode = "";
+        private String subCode = "";
         public String SubCode
         {
             get
@@ -163,8 +162,9 @@ namespace PrivaLix.ads
             CoreLog.debug("Adview LoadNewAd start", false);
             try
             {
-                // Each call adds one more handler to the static event. After n calls, one finish
-                // event runs WorkAd and Show n times on this instance.
+                // An earlier handler of this instance is removed first, so one finish event
+                // runs WorkAd and Show once on this instance.
+                AdsLoader.On_Banner_Finish -= AdsLoaded_PropertyChanged;
                 AdsLoader.On_Banner_Finish += AdsLoaded_PropertyChanged;
                 AdsLoader.Load_Banner_Ads(this.Placement_ID, SubCode, AdListener, Ads_ID);
             }
@@ -179,8 +179,10 @@ namespace PrivaLix.ads
         /// </summary>
         private void AdsLoaded_PropertyChanged(object sender, VM_Banner Ad_Return)
         {
+            AdsLoader.On_Banner_Finish -= AdsLoaded_PropertyChanged;
             if(Ad_Return != null)
             {
+                CoreRun.Save<String>("banner.png", "");
                 WorkAd(Ad_Return);
                 Show();
             }
@@ -196,9 +198,8 @@ namespace PrivaLix.ads
                 this.Banner_Model.Image_Url_Raw = VM_Banner_Data.Image_Url;
                 if (!String.IsNullOrWhiteSpace(VM_Banner_Data.Image_Url))
                 {
-                    // The image is downloaded only when no cached picture exists. A cached picture
-                    // is reused even if the new banner's URL differs, until LoadAd with Ads_ID
-                    // above zero clears it.
+                    // The image is downloaded only when no cached picture exists. A newly loaded
+                    // banner, or LoadAd with Ads_ID above zero, clears the cached picture first.
                     if (String.IsNullOrWhiteSpace(CoreRun.Get<String>("banner.png")))
                     {
                         // Result blocks the calling thread until the download finishes. A thrown
@@ -365,9 +366,9 @@ namespace PrivaLix.ads
                     };
                     HtmlWebViewSource WebView_Source = new HtmlWebViewSource();
                     String Web_Html = "";
-                    // The colour's ToString text is placed after '#' in the CSS as it is. The body
+                    // The colour's RGB hex digits are placed after '#' in the CSS. The body
                     // fills the full height with no margin so the ad HTML fills the frame.
-                    Web_Html += "<html><head><meta charset=\"UTF-8\"><meta name=\"viewport\" content=\"width=device-width\"/><style>body,html{height:100%;margin:0px;padding:0px;color:black;font-size:17px;background-color:#" + this.Banner_Model.Full_BackgroundColor.ToString() + ";}"+PrivaLix.config.CoreAdsConfig.WebView_CSS+"</style></head>";
+                    Web_Html += "<html><head><meta charset=\"UTF-8\"><meta name=\"viewport\" content=\"width=device-width\"/><style>body,html{height:100%;margin:0px;padding:0px;color:black;font-size:17px;background-color:#" + ToCssHex(this.Banner_Model.Full_BackgroundColor) + ";}"+PrivaLix.config.CoreAdsConfig.WebView_CSS+"</style></head>";
                     // The server HTML is inserted without escaping inside the wrapper divs that
                     // the configured CSS styles.
                     Web_Html += "<body><div class=\"Ads_Div_Main6\"><div class=\"Ads_Div_Main_Outer6\"><div class=\"Ads_Div_Main_Inner6\">" +this.Banner_Model.WebView_Html + "</div></div></div></body></html>";
@@ -395,6 +396,11 @@ namespace PrivaLix.ads
         /// One shared HttpClient serves all downloads rather than one per request.
         /// </summary>
         private static readonly System.Net.Http.HttpClient _client =  new System.Net.Http.HttpClient();
+
+        internal static String ToCssHex(Color Color_In)
+        {
+            return ((Int32)Math.Round(Color_In.R * 255)).ToString("X2") + ((Int32)Math.Round(Color_In.G * 255)).ToString("X2") + ((Int32)Math.Round(Color_In.B * 255)).ToString("X2");
+        }
 
         public static System.Threading.Tasks.Task<Byte[]> DownloadImage(string imageUrl)
         {
@@ -428,12 +434,11 @@ namespace PrivaLix.ads
     }
 
     /// <summary>
-    /// The placement, listener and sub-code backing fields are static, so all InterstitialAd
-    /// instances share them.
+    /// Each InterstitialAd keeps its own placement, listener and sub-code.
     /// </summary>
     public class InterstitialAd
     {
-        private static String placement_ID = "";
+        private String placement_ID = "";
         public String Placement_ID
         {
             get
@@ -449,7 +454,7 @@ namespace PrivaLix.ads
             }
         }
 
-        private static AdsListener adListener = null;
+        private AdsListener adListener = null;
         public AdsListener AdListener
         {
             get
@@ -465,7 +470,7 @@ namespace PrivaLix.ads
             }
         }
 
-        private static String subCode = "";
+        private String subCode = "";
         public String SubCode
         {
             get
@@ -502,8 +507,9 @@ namespace PrivaLix.ads
                 if (!String.IsNullOrWhiteSpace(Placement_ID))
                 {
                     this.Interstitial_Model = new PM_Interstitial();
-                    // Like the banner, each LoadAd call adds another handler to the static finish
-                    // event.
+                    // Like the banner, an earlier handler of this instance is removed before one
+                    // is added to the static finish event.
+                    AdsLoader.On_Interstitial_Finish -= AdsLoaded_PropertyChanged;
                     AdsLoader.On_Interstitial_Finish += AdsLoaded_PropertyChanged;
                     AdsLoader.Load_Interstitial_Ads(this.Placement_ID, SubCode, AdListener, Ads_ID);
                 }
@@ -516,6 +522,7 @@ namespace PrivaLix.ads
 
         private void AdsLoaded_PropertyChanged(object sender, VM_Interstitial Ad_Return)
         {
+            AdsLoader.On_Interstitial_Finish -= AdsLoaded_PropertyChanged;
             if (Ad_Return != null)
             {
                 this.Interstitial_Model.Type = Ad_Return.Type;

@@ -30,9 +30,8 @@ namespace PrivaLix.ads
 
                 Xamarin.Forms.HtmlWebViewSource _Source = new Xamarin.Forms.HtmlWebViewSource();
                 string Content = "";
-                // Full_BackgroundColor is written after "#" with ToString, so its string form must
-                // be bare hex digits or the page background is dropped.
-                Content += "<html><head><meta charset=\"UTF-8\"><meta name=\"viewport\" content=\"width=device-width\" /><style>body,html{height:100%;margin:0px;padding:0px;color:black;font-size:17px;background-color: #" + InterstitialAd_Model.Interstitial_Model.Full_BackgroundColor.ToString() + ";}" + config.CoreAdsConfig.WebView_CSS + "</style></head>";
+                // Full_BackgroundColor is written after "#" as its RGB hex digits.
+                Content += "<html><head><meta charset=\"UTF-8\"><meta name=\"viewport\" content=\"width=device-width\" /><style>body,html{height:100%;margin:0px;padding:0px;color:black;font-size:17px;background-color: #" + Adview.ToCssHex(InterstitialAd_Model.Interstitial_Model.Full_BackgroundColor) + ";}" + config.CoreAdsConfig.WebView_CSS + "</style></head>";
                 Content += "<body><div class=\"Ads_Div_Main6\"><div class=\"Ads_Div_Main_Outer6\"><div class=\"Ads_Div_Main_Inner6\">" + InterstitialAd_Model.Interstitial_Model.WebView_Html + "</div></div></div></body></html>";
                 _Source.Html = Content;
                 WebContent.Source = _Source;

@@ -26,10 +26,9 @@ namespace PrivaLix.ads
         #region Properties
 
         /// <summary>
-        /// The backing field is static, so every Textview instance shares one placement; setting it
-        /// on one view changes it for all of them.
+        /// Each Textview keeps its own placement ID.
         /// </summary>
-        private static string placement_ID = "";
+        private string placement_ID = "";
 		public string Placement_ID
 		{
 			get { return placement_ID; }
@@ -43,10 +42,9 @@ namespace PrivaLix.ads
 		}
 
 		/// <summary>
-		/// Static like placement_ID, so the last listener assigned is the one every instance
-		/// reports to.
+		/// Each Textview keeps its own listener.
 		/// </summary>
-		private static AdsListener adListener = null;
+		private AdsListener adListener = null;
 		public AdsListener AdListener
 		{
 			get { return adListener; }
@@ -59,9 +57,9 @@ namespace PrivaLix.ads
 			}
 		}
 		/// <summary>
-		/// Static and shared as well. It is appended to every click URL built in WorkAd.
+		/// Each Textview keeps its own. It is appended to every click URL built in WorkAd.
 		/// </summary>
-		private static String subCode = "";
+		private String subCode = "";
 		public string SubCode
 		{
 			get { return subCode; }
@@ -152,8 +150,9 @@ namespace PrivaLix.ads
             PrivaLix.debug.CoreLog.debug("Textview LoadNewAd start");
             try
             {
-                // A handler is added on every call and never removed. Repeated loads therefore
-                // make each later finish event run WorkAd and Show once per subscription.
+                // An earlier handler of this instance is removed first, so one finish event
+                // runs WorkAd and Show once on this instance.
+                AdsLoader.On_Textlink_Finish -= AdsLoaded_PropertyChanged;
                 AdsLoader.On_Textlink_Finish += AdsLoaded_PropertyChanged;
                 AdsLoader.Load_Textlink_Ads(Placement_ID, SubCode, AdListener, Ads_ID);
             }
@@ -161,6 +160,7 @@ namespace PrivaLix.ads
         }
         private void AdsLoaded_PropertyChanged(object sender, VM_Textlink Ad_Return)
         {
+            AdsLoader.On_Textlink_Finish -= AdsLoaded_PropertyChanged;
 			// A null result leaves the previous content on screen.
 			if (Ad_Return != null)
 			{
