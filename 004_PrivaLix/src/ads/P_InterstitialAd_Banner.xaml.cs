@@ -63,12 +63,19 @@ namespace PrivaLix.ads
 
                 if (InterstitialAd_Model.AdListener != null)
                 {
-                    // The listener hears OnAdClosed before the link opens, because the page closes
-                    // right after the launcher returns.
+                    // The listener hears OnAdClosed before the link opens; if opening the link
+                    // throws, the failure is reported and the page still closes.
                     InterstitialAd_Model.AdListener.OnAdClosed();
                 }
 
-                await Launcher.OpenAsync(InterstitialAd_Model.Interstitial_Model.Page_Link);
+                try
+                {
+                    await Launcher.OpenAsync(InterstitialAd_Model.Interstitial_Model.Page_Link);
+                }
+                catch (Exception ex)
+                {
+                    CoreExceptionHandler.SentryException(ex);
+                }
 
                 CoreViewmodel.CoreLayerNavigation_Instance.Close(this);
             }

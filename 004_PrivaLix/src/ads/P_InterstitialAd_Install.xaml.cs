@@ -59,11 +59,15 @@ namespace PrivaLix.ads
 			// store is not opened and the page stays.
 			if (!string.IsNullOrWhiteSpace (InterstitialAd_Model.Interstitial_Model.Page_Link)) {
 				if (InterstitialAd_Model.AdListener != null) {
-					// The listener hears OnAdClosed before the launch is awaited, so it is
-					// notified even if opening the link throws and the page never closes.
+					// The listener hears OnAdClosed before the launch; if opening the link
+					// throws, the failure is reported and the page still closes.
 					InterstitialAd_Model.AdListener.OnAdClosed ();
 				}
-				await Launcher.OpenAsync (InterstitialAd_Model.Interstitial_Model.Page_Link);
+				try {
+					await Launcher.OpenAsync (InterstitialAd_Model.Interstitial_Model.Page_Link);
+				} catch (Exception ex) {
+					CoreExceptionHandler.SentryException (ex);
+				}
 				CoreViewmodel.CoreLayerNavigation_Instance.Close(this);
 
 			}

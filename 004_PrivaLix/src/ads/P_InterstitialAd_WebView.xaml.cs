@@ -48,7 +48,14 @@ namespace PrivaLix.ads
                         if (InterstitialAd_Model.AdListener != null)
                             InterstitialAd_Model.AdListener.OnAdClosed();
 
-                        Xamarin.Essentials.Launcher.OpenAsync(InterstitialAd_Model.Interstitial_Model.Page_Link);
+                        try
+                        {
+                            Xamarin.Essentials.Launcher.OpenAsync(InterstitialAd_Model.Interstitial_Model.Page_Link);
+                        }
+                        catch (Exception ex)
+                        {
+                            CoreExceptionHandler.SentryException(ex);
+                        }
                         PrivaLix.CoreViewmodel.CoreLayerNavigation_Instance.Close(this);
                     }
                     WebContent.Unfocus();
@@ -78,9 +85,16 @@ namespace PrivaLix.ads
                 if (InterstitialAd_Model.AdListener != null)
                     InterstitialAd_Model.AdListener.OnAdClosed();
 
-                // The link is opened before the page is closed, so if OpenAsync throws, this async
-                // void handler leaves the page open after OnAdClosed was already sent.
-                await Launcher.OpenAsync(InterstitialAd_Model.Interstitial_Model.Page_Link);
+                // The link is opened before the page is closed; if OpenAsync throws, the failure is
+                // reported and the page is still closed, since OnAdClosed was already sent.
+                try
+                {
+                    await Launcher.OpenAsync(InterstitialAd_Model.Interstitial_Model.Page_Link);
+                }
+                catch (Exception ex)
+                {
+                    CoreExceptionHandler.SentryException(ex);
+                }
                 PrivaLix.CoreViewmodel.CoreLayerNavigation_Instance.Close(this);
             }
         }
