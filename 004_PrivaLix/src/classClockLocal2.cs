@@ -26,9 +26,8 @@ namespace PrivaLix
         }
         public static long TotalSecondsLeftDP(DateTime input)
         {
-            // Subtracts local DateTime.Now from a UTC value, so the result is off by the device's
-            // UTC offset; for example at UTC+2 a value one hour ahead yields -3600.
-            return (long)input.ToUniversalTime().Subtract(DateTime.Now).TotalSeconds;
+            // Both sides are in UTC, so the result does not depend on the device's UTC offset.
+            return (long)input.ToUniversalTime().Subtract(DateTime.UtcNow).TotalSeconds;
         }
         public static long UnixTimeNowDP()
         {
@@ -57,9 +56,9 @@ namespace PrivaLix
         public static long getHoursDiffs(DateTime DateTime_End)
         {
             var DateTime_Diffs = DateTimeNow().Subtract(DateTime_End);
-            // Hours is only the hours component of the span, between -23 and 23, not the total; a
-            // difference of 50 hours returns 2.
-            return DateTime_Diffs.Hours;
+            // TotalHours is the whole span in hours, truncated toward zero; a difference of 50
+            // hours returns 50.
+            return (long)DateTime_Diffs.TotalHours;
         }
         public static long getDaysDiffs(DateTime DateTime_End)
         {
