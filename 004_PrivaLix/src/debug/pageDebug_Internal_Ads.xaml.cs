@@ -46,24 +46,24 @@ namespace PrivaLix.debug
         /// </summary>
         private void Button_Clicked(object sender, EventArgs e)
         {
-            // This try block only covers queuing the work. An exception thrown inside a queued
-            // action, such as Int32.Parse failing on empty or non-numeric Ads_ID text, is raised
-            // later on the main thread and is not caught here.
+            // This try block covers reading the ad number and queuing the work. An exception
+            // thrown inside a queued action is raised later on the main thread and is not caught
+            // here.
             try
             {
+                int Ads_Number = System.Int32.Parse(Ads_ID.Text);
                 //---------------
                 //Start different operations based on the button
                 //---------------
                 if (sender == Ads_Interstitial_Display_Button)
                 {
-                    // The ad number is read from Ads_ID when the action runs, not when the button
-                    // is clicked.
+                    // The ad number is read from Ads_ID when the button is clicked.
                     MainThread.BeginInvokeOnMainThread
                     (() =>
                     {
                         //---------------
                         //Show an internal ad
-                        InternalAds.DisplayInterstitial(System.Int32.Parse(Ads_ID.Text));
+                        InternalAds.DisplayInterstitial(Ads_Number);
                         //---------------
                     }
                     );
@@ -97,7 +97,7 @@ namespace PrivaLix.debug
                             Internal_Ads_View.Placement_ID = CoreAdsConfig.InternalAds_Banner_Placement_ID_Android;
                         }
                         //Load the ad using the Ad id given in the placement field of the debug page
-                        Internal_Ads_View.LoadAd(System.Int32.Parse(Ads_ID.Text));
+                        Internal_Ads_View.LoadAd(Ads_Number);
                         //Clear the children
                         AdBannerLayout.Children.Clear();
                         //And add the new view
@@ -136,7 +136,7 @@ namespace PrivaLix.debug
                             Internal_Ads_View.Placement_ID = CoreAdsConfig.InternalAds_Textlink_Placement_ID_Android;
                         }
                         //Load the ad using the Ad id given in the placement field of the debug page
-                        Internal_Ads_View.LoadAd(System.Int32.Parse(Ads_ID.Text));
+                        Internal_Ads_View.LoadAd(Ads_Number);
                         //Clear the children
                         AdTextlinkLayout.Children.Clear();
                         //And add the new view
