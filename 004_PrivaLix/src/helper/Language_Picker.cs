@@ -12,11 +12,10 @@ namespace PrivaLix.helper {
         #region labels
 
         /// <summary>
-        /// These fields are static, so every new picker reassigns them and only the most recently
-        /// built instance has its labels refreshed; older pickers keep showing the old text.
+        /// These fields belong to each picker, so every instance refreshes its own labels.
         /// </summary>
-        private static Label _title_label;
-        private static Label _lang_label;
+        private Label _title_label;
+        private Label _lang_label;
 
         #endregion
 
