@@ -455,8 +455,9 @@ namespace PrivaLix.manager
 				CrossCoreAds.Admob.On_Admob_Loading_Allowed -= new EventHandler(On_Admob_Check_PropertyChanged);
 
 				CoreLog.debug("CoreLayer_Manager Interstitial_Admob_Show Admob_Loading_Allowed is true");
-				// Subscribed on every display, and nothing shown removes it, so repeated displays
-				// add more handlers and one failure can trigger several fallbacks.
+				// Subscribed on every display; any earlier subscription is removed first, so one
+				// failure triggers at most one fallback.
+				CrossCoreAds.Admob.OnInterstitialAdFailedToLoad -= new EventHandler<AdsEventArgs>(On_Admob_InterstitialAdFailedToLoad_PropertyChanged);
 				CrossCoreAds.Admob.OnInterstitialAdFailedToLoad += new EventHandler<AdsEventArgs>(On_Admob_InterstitialAdFailedToLoad_PropertyChanged);
 
 				MainThread.BeginInvokeOnMainThread(() =>
@@ -466,6 +467,7 @@ namespace PrivaLix.manager
 			}
 			else
 			{
+				CrossCoreAds.Admob.On_Admob_Loading_Allowed -= new EventHandler(On_Admob_Check_PropertyChanged);
 				CrossCoreAds.Admob.On_Admob_Loading_Allowed += new EventHandler(On_Admob_Check_PropertyChanged);
 				CoreLog.debug("CoreLayer_Manager Interstitial_Admob_Show Admob_Loading_Allowed is false");
 			}
@@ -501,6 +503,7 @@ namespace PrivaLix.manager
 				CrossCoreAds.InternalAds.On_InternalAds_Loading_Allowed -= new EventHandler(On_InternalAds_Check_PropertyChanged);
 
 				CoreLog.debug("CoreLayer_Manager Interstitial_InternalAds_Show On_InternalAds_Loading_Allowed is true");
+				CrossCoreAds.InternalAds.OnInterstitialAdFailedToLoad -= new EventHandler<AdsEventArgs>(On_InternalAds_InterstitialAdFailedToLoad_PropertyChanged);
 				CrossCoreAds.InternalAds.OnInterstitialAdFailedToLoad += new EventHandler<AdsEventArgs>(On_InternalAds_InterstitialAdFailedToLoad_PropertyChanged);
 
 				MainThread.BeginInvokeOnMainThread(() =>
@@ -510,6 +513,7 @@ namespace PrivaLix.manager
 			}
 			else
 			{
+				CrossCoreAds.InternalAds.On_InternalAds_Loading_Allowed -= new EventHandler(On_InternalAds_Check_PropertyChanged);
 				CrossCoreAds.InternalAds.On_InternalAds_Loading_Allowed += new EventHandler(On_InternalAds_Check_PropertyChanged);
 				CoreLog.debug("CoreLayer_Manager Interstitial_InternalAds_Show On_InternalAds_Loading_Allowed is false");
 			}
