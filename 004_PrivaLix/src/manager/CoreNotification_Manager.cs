@@ -81,6 +81,7 @@ namespace PrivaLix.manager
             }
             catch (Exception ex)
             {
+                Notification_Sync_Is_Running = false;
                 CoreExceptionHandler.SentryCoreB7Exception(ex);
             }
         }
@@ -123,6 +124,7 @@ namespace PrivaLix.manager
             }
             catch (Exception ex)
             {
+                Notification_Sync_Is_Running = false;
                 CoreExceptionHandler.SentryCoreB7Exception(ex);
             }
         }
