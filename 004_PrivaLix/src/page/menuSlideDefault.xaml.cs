@@ -13,7 +13,7 @@ namespace PrivaLix.page
     {
         /// <summary>
         /// Blocks a second tap from starting another navigation while one is running; it is reset
-        /// only after a menu item was resolved and Navigate_To returned.
+        /// once the tap has been handled, whether or not the navigation succeeded.
         /// </summary>
         bool Menu_Has_Click_Right_Now = false; 
 
@@ -65,12 +65,13 @@ namespace PrivaLix.page
                         CoreMenu.Navigate_To(tenProjektSeiteName);
 
                         CoreLog.debug(nameof(menuSlideDefault) + " " + nameof(OnMenuSelected) + " end");
-                        Menu_Has_Click_Right_Now = false;
                     }
+                    Menu_Has_Click_Right_Now = false;
                 }
             }
             catch (System.Exception Ex)
             {
+                Menu_Has_Click_Right_Now = false;
                 CoreExceptionHandler.SentryException(Ex);
             }
         }
