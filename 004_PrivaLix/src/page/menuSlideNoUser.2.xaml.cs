@@ -62,13 +62,14 @@ namespace PrivaLix.page
 
 						// The entry's Id is read into a local before the selection is cleared.
 						CoreMenu.Navigate_To(navigateTo);
-
-						Menu_Has_Click_Right_Now = false;
 					}
+
+					Menu_Has_Click_Right_Now = false;
 				}
 			}
 			catch (System.Exception ex)
 			{
+				Menu_Has_Click_Right_Now = false;
 				CoreExceptionHandler.SentryException(ex);
 			}
 		}
