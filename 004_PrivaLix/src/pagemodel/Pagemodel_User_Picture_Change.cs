@@ -177,9 +177,9 @@ namespace PrivaLix.pagemodel
                                     AspectRatioY = 1
                                 };
 
-                                // ContinueWith runs on a thread-pool thread by default, so the
-                                // property setters and file work below are not on the main thread;
-                                // Update_Viewmodel marshals only the User_Picture assignment.
+                                // ContinueWith is given the main thread's synchronization context,
+                                // so the property setters and file work below run on the main thread;
+                                // Update_Viewmodel still marshals the User_Picture assignment.
                                 await PictureService.Current.Crop(cropSettings, PhotoPath).ContinueWith(t =>
                                 {
                                     // On a fault or cancel, only the frame is shown again; the
@@ -208,16 +208,15 @@ namespace PrivaLix.pagemodel
                                         string new_file_end = new_file_name.Substring(new_file_name.IndexOf(".") + 1);
                                         CoreLog.debug("Pagemodel_User_Picture_Change Picture_Make_Own_Image_Command new_file_name " + new_file_name + " new_file_end " + new_file_end);
 
-                                        // Unlike the earlier deletes, these return values are not
-                                        // awaited, so the delete of the old temporary file may
-                                        // still be running when the new file is written.
+                                        // The delete of the old temporary file is not awaited; the
+                                        // delete under the final name ends before that file is written.
                                         CorePictureHelper.Delete(Picture_Path_New);
                                         // The final name combines the device id with a fresh
                                         // SyncHash, so each saved photo gets a new file and the
                                         // edit screen's image source is not cached under an old
                                         // name.
                                         Picture_Path_New = "Picture_New_" + CoreRun.Get<int>("Mobile_Device_ID") + "_" + CoreMaster.SyncHash() + "." + new_file_end;
-                                        CorePictureHelper.Delete(Picture_Path_New);
+                                        Task.Run(() => CorePictureHelper.Delete(Picture_Path_New)).Wait();
 
                                         // The cropped file is copied into helper storage first,
                                         // and then read back, fitted into 1000×1000 and written
@@ -248,7 +247,7 @@ namespace PrivaLix.pagemodel
                                         Image_Button_Visible = true;
                                         Frame_Visible = true;
                                     }
-                                });
+                                }, TaskScheduler.FromCurrentSynchronizationContext());
                                 CoreLog.debug("Pagemodel_User_Picture_Change Picture_Make_Own_Image_Command end");
                                 ImageFileResult = null;
                                 PhotoPath = null;
@@ -360,7 +359,7 @@ namespace PrivaLix.pagemodel
 
                                         CorePictureHelper.Delete(Picture_Path_New);
                                         Picture_Path_New = "Picture_New_" + CoreRun.Get<int>("Mobile_Device_ID") + "_" + CoreMaster.SyncHash() + "." + new_file_end;
-                                        CorePictureHelper.Delete(Picture_Path_New);
+                                        Task.Run(() => CorePictureHelper.Delete(Picture_Path_New)).Wait();
 
                                         using (var stream = new FileStream(img_file, FileMode.Open, FileAccess.Read))
                                         {
@@ -381,7 +380,7 @@ namespace PrivaLix.pagemodel
                                         Image_Button_Visible = true;
                                         Frame_Visible = true;
                                     }
-                                });
+                                }, TaskScheduler.FromCurrentSynchronizationContext());
                                 ImageFileResult = null;
                                 PhotoPath = null;
                             }
