@@ -15,11 +15,10 @@ namespace PrivaLix.pagemodel {
     /// </summary>
     class Pagemodel_User_Add : INotifyPropertyChanged {
         /// <summary>
-        /// Static, so only the first instance ever built runs the icon and newsletter setup. Later
-        /// instances keep the field defaults: icon visible with no source, and newsletter box
-        /// hidden.
+        /// Per instance, so every new instance runs the icon and newsletter setup once at
+        /// construction.
         /// </summary>
-        static bool Initialized = false;
+        bool Initialized = false;
 
         public event PropertyChangedEventHandler PropertyChanged;
 

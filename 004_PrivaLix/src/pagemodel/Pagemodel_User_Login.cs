@@ -10,11 +10,11 @@ using Xamarin.Forms;
 
 namespace PrivaLix.pagemodel {
     /// <summary>
-    /// Backs the sign-in screen. Like the register model, its one-time setup is guarded by a static
-    /// flag shared by all instances.
+    /// Backs the sign-in screen. Like the register model, its one-time setup is guarded by a flag
+    /// of each instance.
     /// </summary>
     class Pagemodel_User_Login : INotifyPropertyChanged {
-        static bool Initialized = false;
+        bool Initialized = false;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -36,8 +36,7 @@ namespace PrivaLix.pagemodel {
         string user_Password_Entry = "";
 
         /// <summary>
-        /// Only the first instance sets the icon. Later instances keep the defaults, with the icon
-        /// visible and no source.
+        /// Each instance sets the icon once at construction.
         /// </summary>
         public Pagemodel_User_Login() {
             if (!Initialized) {

@@ -17,10 +17,10 @@ namespace PrivaLix.pagemodel
 	internal class Pagemodel_User_Self_Edit : INotifyPropertyChanged
 	{
 		/// <summary>
-		/// Static, so only the first instance ever loaded the icon and cache values; later
-		/// instances keep the field defaults until Read_Or_Reset_From_App_Cache is called.
+		/// Per instance, so every new instance loads the icon and cache values once at
+		/// construction.
 		/// </summary>
-		static bool Initialized = false;
+		bool Initialized = false;
 
 		protected virtual void OnPropertyChanged(PropertyChangedEventArgs e)
 		{
