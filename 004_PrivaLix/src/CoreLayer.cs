@@ -22,7 +22,8 @@ namespace PrivaLix
 
             if (layerNavigationInstance.LayerStack.Count > 0)
             {
-                var lastPage = layerNavigationInstance.LayerStack.Last().Value;
+                // Back closes the layer on screen; a held layer waits for its turn.
+                var lastPage = Xamarin.Forms.Application.Current.MainPage?.Navigation.ModalStack.LastOrDefault() as LayerPage ?? layerNavigationInstance.LayerStack.Last().Value;
                 var lastPage_allown_close = lastPage.CloseWhenBackgroundIsClicked;
                 CoreLog.debug("CoreLayer SendBackPressed allowed close " + lastPage_allown_close);
 

@@ -134,6 +134,24 @@ namespace EVTEREX.Tests
         }
 
         [Fact]
+        public void A_held_layer_that_closes_itself_leaves_the_shown_one_open()
+        {
+            Start_App();
+            var Held = new layerNo_Ads();
+            FormsFixture.OnMainThread(() =>
+            {
+                CoreViewmodel.CoreLayerNavigation_Instance.Open(new layerFacebook());
+                CoreViewmodel.CoreLayerNavigation_Instance.Open(Held);
+            });
+            Settle();
+
+            FormsFixture.OnMainThread(() => CoreViewmodel.CoreLayerNavigation_Instance.Close(Held));
+            Settle();
+            Assert.IsType<layerFacebook>(Top_Layer());
+            Assert.Single(CoreViewmodel.CoreLayerNavigation_Instance.LayerStack);
+        }
+
+        [Fact]
         public void Menu_sends_a_project_id_to_the_apps_page_manager_and_opens_a_core_id_itself()
         {
             Start_App();

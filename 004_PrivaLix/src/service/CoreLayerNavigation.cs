@@ -140,9 +140,13 @@ namespace PrivaLix.service {
 				CoreLog.debug("CoreLayerNavigation Remove " + Layer_To_Close.GetType() + " on FlyoutPage", false);
 				MainThread.BeginInvokeOnMainThread(async () => {
 					try {
-						if (CoreViewmodel.CoreNavigation_Instance.FlyoutPage_Navigation.Navigation.ModalStack.Count > 0) {
-							// Whatever modal is on top gets popped, and the entry removed is the
-							// type of that popped page, which may differ from the page asked for.
+						var modalStack = CoreViewmodel.CoreNavigation_Instance.FlyoutPage_Navigation.Navigation.ModalStack;
+						if (modalStack.Count > 0 && modalStack.Last().GetType() != Layer_To_Close.GetType()) {
+							// A held page that is not on screen only leaves the stack.
+							_layerStack.Remove(Layer_To_Close.GetType().ToString());
+						} else if (modalStack.Count > 0) {
+							// The modal on top is popped, and the entry removed is the type of
+							// that popped page.
 							Page removedPage =
 								await CoreViewmodel.CoreNavigation_Instance.FlyoutPage_Navigation.Navigation
 									.PopModalAsync();
@@ -171,7 +175,10 @@ namespace PrivaLix.service {
 				_layerBlockMove = true;
 				MainThread.BeginInvokeOnMainThread(async () => {
 					try {
-						if (Application.Current.MainPage.Navigation.ModalStack.Count > 0) {
+						var modalStack = Application.Current.MainPage.Navigation.ModalStack;
+						if (modalStack.Count > 0 && modalStack.Last().GetType() != Layer_To_Close.GetType()) {
+							_layerStack.Remove(Layer_To_Close.GetType().ToString());
+						} else if (modalStack.Count > 0) {
 							Page removedPage = await Application.Current.MainPage.Navigation.PopModalAsync();
 							_layerStack.Remove(removedPage.GetType().ToString());
 
