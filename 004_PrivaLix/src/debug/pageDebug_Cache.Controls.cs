@@ -1,4 +1,4 @@
-// The parts of pageDebug_Cache that pageDebug_Cache.2.xaml.cs uses and no file declares: its
+// The parts of pageDebug_Cache that pageDebug_Cache.Layout.cs uses and no file declares: its
 // controls and the cache list's row template.
 using Xamarin.Forms;
 
@@ -6,7 +6,7 @@ namespace PrivaLix.debug
 {
     public partial class pageDebug_Cache : ContentPage
     {
-        // The controls InitializeComponent (pageDebug_Cache.2.xaml.cs) builds and the page fills.
+        // The controls InitializeComponent (pageDebug_Cache.Layout.cs) builds and the page fills.
         Entry MDID, Topic, Lang, First_Start;
         Label Assamblies;
         Entry App_Rating, App_Rating_Ago, User_Reg, User_Reg_Ago, Facebook, Facebook_Ago;
