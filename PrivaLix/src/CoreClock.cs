@@ -66,9 +66,8 @@ namespace PrivaLix
         public static string getDate(DateTime input, int Clock_Format_Requested, CultureInfo Clock_CultureInfo)
         {
             if (Clock_Format_Requested == Clock_Format_UTC) { input = input.ToLocalTime(); }
-            // The pattern always comes from CoreRun.System_Culture, while names and separators
-            // come from Clock_CultureInfo.
-            return input.ToString(CoreRun.System_Culture.DateTimeFormat.ShortDatePattern, Clock_CultureInfo);
+            // The pattern, names and separators all come from Clock_CultureInfo.
+            return input.ToString(Clock_CultureInfo.DateTimeFormat.ShortDatePattern, Clock_CultureInfo);
         }
 
         /// <summary>

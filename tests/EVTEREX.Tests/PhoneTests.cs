@@ -187,7 +187,7 @@ namespace EVTEREX.Tests
             int Year = DateTime.Now.Year + 2;
             string Saved = Phone.Run("tap Save");
             Assert.Contains("Anna Maria Birthday", Saved);
-            Assert.Contains("Child supplement 250 Euro Granted until 3.31." + Year, Saved);
+            Assert.Contains("Child supplement 250 Euro Granted until 31.03." + Year, Saved);
 
             // Opened again, the layer shows the stored month and year.
             Phone.Run("tap Anna Maria Birthday");
