@@ -216,8 +216,9 @@ namespace EVTEREX.evnetix
 
             Child_Pay_Amount.Text = PrivaLix.CoreRun.Get<string>("Child_Benefit_" + Calendar_Date + "_Sum") + " Euro";
 
-            // The bonus notice is shown only for a stored bonus sum other than "0" or empty.
-            // Nothing here hides it again once it has been shown.
+            // The bonus notice is shown only for a stored bonus sum other than "0" or empty,
+            // and hidden again otherwise.
+            Childbonus.IsVisible = false;
             if (PrivaLix.CoreRun.Get<string>("Child_Benefit_" + Calendar_Date + "_Bonus_Sum") != "0" && PrivaLix.CoreRun.Get<string>("Child_Benefit_" + Calendar_Date + "_Bonus_Sum") != "")
             {
 
