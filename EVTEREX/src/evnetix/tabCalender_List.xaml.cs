@@ -48,12 +48,6 @@ namespace EVTEREX.evnetix
                 };
                 Child_Benefit_End_Number_Change.GestureRecognizers.Add(Child_Benefit_End_Number_Change_Tapped);
 
-                //Hide box unless Number is 50
-                if (CoreRun.Get<string>("Child_Benefit_End_Number") != "50")
-                {
-                    Child_Benefit_End_Number_Change_Box.IsVisible = false;
-                }
-                
                 // The first load happens before the handlers are attached, so the page gets data
                 // even if no change event follows.
                 Refresh_View();
@@ -77,6 +71,9 @@ namespace EVTEREX.evnetix
             try
             {
                 CoreLog.debug("tabCalender_List Refresh_View with Calendar_Date_In " + Calendar_Date);
+
+                //Hide box unless Number is 50
+                Child_Benefit_End_Number_Change_Box.IsVisible = CoreRun.Get<string>("Child_Benefit_End_Number") == "50";
 
                 if (CoreDB.CoreDB_Property.DB_Is_Perfect) //Wenn CoreDB geladen wurde
                 {

@@ -47,15 +47,6 @@ namespace EVTEREX.evnetix
                 };
                 Child_Benefit_End_Number_Change.GestureRecognizers.Add(Child_Benefit_End_Number_Change_tap);
 
-                // Wenn nicht 50 Euro Kindergeld eingestellt ist, dann Hinweis nicht anzeigen
-                if (Get<string>("Child_Benefit_End_Number") != "50")
-                {
-                    // The note with the change link is shown only for the "50" number. For every
-                    // other value, including empty, it is hidden.
-                    Child_Benefit_End_Number_Change_Box.IsVisible = false;
-                }
-
-
                 // Refresh_View aufrufen
                 Refresh_View();
 
@@ -85,6 +76,11 @@ namespace EVTEREX.evnetix
         {
             try
             {
+                // Wenn nicht 50 Euro Kindergeld eingestellt ist, dann Hinweis nicht anzeigen
+                // The note with the change link is shown only for the "50" number. For every
+                // other value, including empty, it is hidden.
+                Child_Benefit_End_Number_Change_Box.IsVisible = Get<string>("Child_Benefit_End_Number") == "50";
+
                 // A new collection on every call, bound once at the end, so an older list is
                 // replaced and never appended to.
                 Items = new ObservableCollection<viewmodelPay_Date_Year>();
@@ -97,7 +93,7 @@ namespace EVTEREX.evnetix
                     CoreDB_Property.PropertyChanged -= CoreDB_PropertyChanged;
 
                     // An empty number and the "50" number both hide the list. "50" gets the
-                    // separate note box set up in the constructor instead.
+                    // separate note box set up above instead.
                     if (Get<string>("Child_Benefit_End_Number") != "" && Get<string>("Child_Benefit_End_Number") != "50")
                     {
                         Year_Payout_Text_Box.IsVisible = true;
