@@ -65,12 +65,9 @@ namespace EVTEREX.evnetixmodel
                 // An empty list opens the add form directly. Otherwise the list is shown with the
                 // add button.
                 Child_List_OC_Check();
-                // The change box is forced hidden whenever the stored Child_Benefit_End_Number
-                // differs from "50".
-                if (CoreRun.Get<string>("Child_Benefit_End_Number") != "50")
-                {
-                    Child_Benefit_End_Number_Change_Box_Visible = false;
-                }
+                // The change box is shown exactly when the stored Child_Benefit_End_Number is
+                // "50".
+                Child_Benefit_End_Number_Change_Box_Visible = CoreRun.Get<string>("Child_Benefit_End_Number") == "50";
             }
         }
 
