@@ -11,8 +11,8 @@ namespace EVTEREX
     public partial class App : Application
     {
         /// <summary>
-        /// Refresh_Child_List only ever sets this to true, when an active child aged 18 or over has
-        /// Child_Case 0. Nothing here sets it back to false.
+        /// Each Refresh_Child_List sets this from the rows it loads: true when an active child aged
+        /// 18 or over has Child_Case 0, else false.
         /// </summary>
         public static bool Show_Child_Missing_Case_Layer = false;
 
@@ -153,6 +153,7 @@ namespace EVTEREX
                 List<ic_db.table_child_list> Child_List_From_DB_New = PrivaLix.CoreDB.Query<ic_db.table_child_list>(sql, "Active");
 
                 PrivaLix.debug.CoreLog.debug("App Refresh_Child_List go to work " + Child_List_From_DB_New.Count);
+                App.Show_Child_Missing_Case_Layer = false;
 
                 PrivaLix.debug.CoreLog.debug("App Refresh_Child_List not null");
                 if (Child_List_From_DB_New.Count > 0)

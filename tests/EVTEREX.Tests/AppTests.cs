@@ -63,8 +63,38 @@ namespace EVTEREX.Tests
                 return new[] { Month.FindByName<Label>("Child_Pay_Date_Text").Text, Month.FindByName<Label>("Child_Pay_Date_Account").Text };
             });
 
-            Assert.Equal(CoreClock.getDate(new DateTime(2027, 1, 8), CoreClock.Clock_Format_Local, App.CultureInfoDE), Dates[0]);
-            Assert.Equal(CoreClock.getDate(new DateTime(2027, 1, 11), CoreClock.Clock_Format_Local, App.CultureInfoDE), Dates[1]);
+            Assert.Equal("08.01.2027", Dates[0]);
+            Assert.Equal("11.01.2027", Dates[1]);
+        }
+
+        [Fact]
+        public void Cached_tabs_and_the_missing_case_rule_follow_a_changed_number_and_changed_children()
+        {
+            Start_App();
+            string Month = DateTime.Today.ToString("yyyy-MM");
+            CoreDB.Insert(new table_pay_date_list { Pay_Date = Month + "-08", Child_Pay_Number = 3, Pay_Date_Day = 8 });
+            CoreRun.Save<string>("Child_Benefit_End_Number", "50");
+            var Adult = new table_child_list { Child_Name = "Lea", Child_Birth_Date = DateTime.Today.AddYears(-19), Child_Status_For_Server = "Active" };
+            CoreDB.Insert(Adult);
+            App.Refresh_Child_List().Wait();
+            Assert.True(App.Show_Child_Missing_Case_Layer);
+            // The month as cached with a bonus; tabs of earlier apps may have worked it out.
+            CoreRun.Save<string>("Child_Benefit_" + Month + "_Sum", "");
+            CoreRun.Save<string>("Child_Benefit_" + Month + "_Bonus_Sum", "100");
+
+            var Tabs = FormsFixture.OnMainThread(() => (Detail: new tabCalender_Detail(Month), List: new tabCalender_List(Month)));
+            Func<bool[]> Shown = () => FormsFixture.OnMainThread(() => new[] { Tabs.Detail.FindByName<View>("Childbonus").IsVisible, Tabs.List.FindByName<View>("Child_Benefit_End_Number_Change_Box").IsVisible });
+            Assert.Equal(new[] { true, true }, Shown());
+
+            // Digit 3 finds the month's payout row, and the bonus of a month without a paid
+            // child is worked out as 0; the child gets its case.
+            FormsFixture.OnMainThread(() => CoreViewmodel.CoreRun_Instance.App_Cache_Data_Child_Benefit_End_Number = "3");
+            Xamarin.Forms.Platform.Android.MainThreadQueue.RunUntilIdle();
+            Assert.Equal(new[] { false, false }, Shown());
+            Adult.Child_Case = 2;
+            CoreDB.Update(Adult);
+            App.Refresh_Child_List().Wait();
+            Assert.False(App.Show_Child_Missing_Case_Layer);
         }
 
         [Fact]
