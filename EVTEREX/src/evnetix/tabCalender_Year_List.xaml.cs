@@ -191,9 +191,9 @@ namespace EVTEREX.evnetix
 
 
                     InternalAdsTextlinkView.LoadAd();
-                    // Each call adds another ad view, and none are removed. Repeated NoAds changes
-                    // while ads are allowed stack several text links.
-                    MainThread.BeginInvokeOnMainThread(() => { Ad_Textlink_StackLayout.Children.Add(InternalAdsTextlinkView); });
+                    // Each call replaces the earlier ad view, so repeated NoAds changes while ads
+                    // are allowed keep one text link.
+                    MainThread.BeginInvokeOnMainThread(() => { Ad_Textlink_StackLayout.Children.Clear(); Ad_Textlink_StackLayout.Children.Add(InternalAdsTextlinkView); });
                 }
                 else
                 {
