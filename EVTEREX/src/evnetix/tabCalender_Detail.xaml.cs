@@ -92,8 +92,8 @@ namespace EVTEREX.evnetix
 
                     MainThread.BeginInvokeOnMainThread(() =>
                     {
-                        // Each refresh with ads allowed adds another Textview, and nothing here
-                        // clears the children that were added before.
+                        // Each refresh with ads allowed clears the Textview added before.
+                        Ad_Textlink_StackLayout.Children.Clear();
                         Ad_Textlink_StackLayout.Children.Add(InternalAdsTextlinkView);
                     });
                 }
