@@ -159,6 +159,7 @@ namespace EVTEREX.evnetix
 
                     MainThread.BeginInvokeOnMainThread(() =>
                     {
+                        Ad_Textlink_StackLayout.Children.Clear();
                         Ad_Textlink_StackLayout.Children.Add(InternalAdsTextlinkView);
                     });
                 }
