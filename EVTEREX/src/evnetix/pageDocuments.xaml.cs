@@ -103,11 +103,11 @@ namespace EVTEREX.evnetix
                         }
 
                         InternalAdsTextlinkView.LoadAd();
-                        // Each call appends another Textview and never clears the layout, so
-                        // repeated On_NoAds_Change events while ads are allowed stack several text
-                        // ads.
+                        // Each call clears the layout before it adds the Textview, so repeated
+                        // On_NoAds_Change events while ads are allowed keep one text ad.
                         MainThread.BeginInvokeOnMainThread(() =>
                         {
+                            Ad_Textlink_StackLayout.Children.Clear();
                             Ad_Textlink_StackLayout.Children.Add(InternalAdsTextlinkView);
                         });
                     }
