@@ -101,6 +101,7 @@ namespace EVTEREX.evnetix
                     InternalAdsTextlinkView.LoadAd();
                     MainThread.BeginInvokeOnMainThread(() =>
                     {
+                        Ad_Textlink_StackLayout.Children.Clear();
                         Ad_Textlink_StackLayout.Children.Add(InternalAdsTextlinkView);
                     });
                 }
