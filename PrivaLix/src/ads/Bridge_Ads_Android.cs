@@ -563,16 +563,14 @@ namespace PrivaLix.ads
                     this.Interstitial_Model.Title_TextColor = Color.FromHex(Ad_Return.Title_TextColor);
                 }
                 this.Interstitial_Model.Description_Text = Ad_Return.Description_Text;
-                // The description colour takes its value from Footer_Download_TextColor, the same
-                // source as the footer text below.
-                if (!String.IsNullOrWhiteSpace(Ad_Return.Footer_Download_TextColor))
+                if (!String.IsNullOrWhiteSpace(Ad_Return.Description_TextColor))
                 {
-                    this.Interstitial_Model.Description_TextColor = Color.FromHex(Ad_Return.Footer_Download_TextColor);
+                    this.Interstitial_Model.Description_TextColor = Color.FromHex(Ad_Return.Description_TextColor);
                 }
                 this.Interstitial_Model.WebView_Html = Ad_Return.WebView_Html;
                 // Uses the same '&SubCode=' suffix as the banner, so Page_Link must already
                 // contain a query string.
-                this.Interstitial_Model.Page_Link = Ad_Return.Page_Link + "&SubCode=" + SubCode;
+                this.Interstitial_Model.Page_Link = String.IsNullOrWhiteSpace(Ad_Return.Page_Link) ? "" : Ad_Return.Page_Link + "&SubCode=" + SubCode;
                 if (!String.IsNullOrWhiteSpace(Ad_Return.Footer_BackgroundColor))
                 {
                     this.Interstitial_Model.Footer_BackgroundColor = Color.FromHex(Ad_Return.Footer_BackgroundColor);
