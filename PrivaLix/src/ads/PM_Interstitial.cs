@@ -11,7 +11,8 @@ namespace PrivaLix.ads
 {
     /// <summary>
     /// Bindable model of a full-screen promotion. Most backing fields are static, so a value set
-    /// through one instance is read by every instance.
+    /// through one instance is read by every instance; the header image and the close button's
+    /// visibility belong to each instance.
     /// </summary>
     public class PM_Interstitial : INotifyPropertyChanged
     {
@@ -159,7 +160,7 @@ namespace PrivaLix.ads
 
 
         //--- Header_Background_Image-----
-        private static ImageSource header_Background_Image = null;
+        private ImageSource header_Background_Image = null;
         /// <summary>
         /// A change also notifies Header_Background_Image_Visible, because that value is derived
         /// from this one.
@@ -200,7 +201,7 @@ namespace PrivaLix.ads
 
 
         //--- Close_Visible-----
-        private static bool close_Visible = false;
+        private bool close_Visible = false;
         public bool Close_Visible
         {
             get { return close_Visible; }
