@@ -163,7 +163,7 @@ namespace PrivaLix
         {
             CoreLog.debug("Ads AdsBanner On_InternalAds_Check_PropertyChanged");
 
-            Banner_InternalAds_Show();
+            MainThread.BeginInvokeOnMainThread(Banner_InternalAds_Show);
         }
         void InternalAdsBannerListener_OnAdFailedToLoad(object sender, AdsEventArgs e)
         {
