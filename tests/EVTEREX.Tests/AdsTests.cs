@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Plugin.InAppBilling;
 using PrivaLix;
@@ -151,6 +152,64 @@ namespace EVTEREX.Tests
             // The store has no purchase: the ads come back.
             Wait_For(() => CoreRun.Get<bool>("Ads_Allowed_Show"));
             Assert.Equal(0, CoreClock.getDaysDiffs(CoreRun.Get<DateTime>("Ads_Allowed_Show_Last_DateTime"), CoreClock.Clock_Format_UTC));
+        }
+    }
+
+    /// <summary>The ads on the phone, against the phone's backend stand-in.</summary>
+    [Collection("Forms")]
+    public class PhoneAdsTests : PhoneTest
+    {
+        string Show_Interstitial(AndroidHost.Phone Phone, int Ads_ID)
+        {
+            FormsFixture.OnMainThread(() => CrossCoreAds.InternalAds.DisplayInterstitial(Ads_ID));
+            Phone.Settle();
+            return Phone.Screen();
+        }
+
+        [Fact]
+        public void Text_ads_stay_single_and_an_interstitial_keeps_its_own_colour_link_header_and_close()
+        {
+            var Phone = Open(PhoneApp.Start_With_Digit("5"));
+            // The backend's interstitial once more, without link and header picture.
+            int Plain_ID = 0;
+            PhoneApp.Backend().Change(d =>
+            {
+                var Plain = (Newtonsoft.Json.Linq.JObject)d.Ad_List.First(a => a.Ads_Type == "Interstitial").Ad_Data.DeepClone();
+                Plain["Title_Text"] = "Plain Planner";
+                Plain["Page_Link"] = "";
+                Plain.Remove("Header_Background_Image");
+                d.Ad_List.Add(new StubServer.ApiAd { Ads_Type = "Interstitial", Ad_Data = Plain });
+                Plain_ID = d.Ad_List.Count;
+            });
+
+            Func<string, int> Text_Ads = Page =>
+            {
+                string Screen = Phone.Menu(Page);
+                if (Screen.Contains("'back' goes back")) Phone.Run("back");
+                return Regex.Matches(Screen, "Advertising ").Count;
+            };
+            string[] Pages = { "Documents", "Contact", "Year overview", "Payout dates" };
+            // Each page is made and kept, and hears each NoAds change.
+            Assert.All(Pages, Page => Assert.Equal(1, Text_Ads(Page)));
+            Phone.Menu("Settings");
+            // Restoring twice (the store answers "not purchased") changes NoAds twice.
+            for (int i = 0; i < 2; i++) { Phone.Run("tap Restore purchases"); Phone.Run("tap OK"); }
+            Phone.Run("back");
+            Assert.All(Pages, Page => Assert.Equal(1, Text_Ads(Page)));
+
+            // The backend's own interstitial (its second ad), then the plain one within 7 s.
+            Show_Interstitial(Phone, 2);
+            Phone.Run("tap Example Planner");
+            Assert.Contains("Plain Planner", Show_Interstitial(Phone, Plain_ID));
+            var Model = FormsFixture.OnMainThread(() => (PM_Interstitial)CoreViewmodel.CoreLayerNavigation_Instance.LayerStack.Values.OfType<P_InterstitialAd_Install>().Last().BindingContext);
+            Assert.Equal(Color.FromHex("#000000"), Model.Description_TextColor);
+            Assert.False(Model.Header_Background_Image_Visible);
+            // Without a link the tap does nothing; after 7 s the close X comes next to the
+            // background's tap area, as [2], and closes.
+            Assert.Contains("Plain Planner", Phone.Run("tap Plain Planner"));
+            Thread.Sleep(7500);
+            Phone.Run("screen");
+            Assert.DoesNotContain("Plain Planner", Phone.Run("tap 2"));
         }
     }
 }
