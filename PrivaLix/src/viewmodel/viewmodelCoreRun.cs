@@ -427,7 +427,7 @@ namespace PrivaLix.viewmodel
             }
             set
             {
-                Set_Value("Notification_Hour_Child_Benefit", DateTime.Today.Add(value).ToString("HH:mm"));
+                Set_Value("Notification_Hour_Child_Benefit", DateTime.Today.Add(value).ToString("HH:mm", System.Globalization.CultureInfo.InvariantCulture));
             }
         }
         public bool App_Cache_Data_Notification_Child_Birthday
@@ -469,7 +469,7 @@ namespace PrivaLix.viewmodel
             }
             set
             {
-                Set_Value("Notification_Hour_Child_Birthday", DateTime.Today.Add(value).ToString("HH:mm"));
+                Set_Value("Notification_Hour_Child_Birthday", DateTime.Today.Add(value).ToString("HH:mm", System.Globalization.CultureInfo.InvariantCulture));
             }
         }
         public bool App_Cache_Data_Notification_Public_Holiday
@@ -506,7 +506,7 @@ namespace PrivaLix.viewmodel
             }
             set
             {
-                Set_Value("Notification_Hour_Public_Holiday", DateTime.Today.Add(value).ToString("HH:mm"));
+                Set_Value("Notification_Hour_Public_Holiday", DateTime.Today.Add(value).ToString("HH:mm", System.Globalization.CultureInfo.InvariantCulture));
             }
         }
         public bool App_Cache_Data_Notification_School_Holiday
@@ -543,7 +543,7 @@ namespace PrivaLix.viewmodel
             }
             set
             {
-                Set_Value("Notification_Hour_School_Holiday", DateTime.Today.Add(value).ToString("HH:mm"));
+                Set_Value("Notification_Hour_School_Holiday", DateTime.Today.Add(value).ToString("HH:mm", System.Globalization.CultureInfo.InvariantCulture));
             }
         }
         public bool App_Cache_Data_Notification_Vacation
@@ -580,7 +580,7 @@ namespace PrivaLix.viewmodel
             }
             set
             {
-                Set_Value("Notification_Hour_Vacation", DateTime.Today.Add(value).ToString("HH:mm"));
+                Set_Value("Notification_Hour_Vacation", DateTime.Today.Add(value).ToString("HH:mm", System.Globalization.CultureInfo.InvariantCulture));
             }
         }
         public bool App_Cache_Data_Notification_Birthday
@@ -617,7 +617,7 @@ namespace PrivaLix.viewmodel
             }
             set
             {
-                Set_Value("Notification_Hour_Birthday", DateTime.Today.Add(value).ToString("HH:mm"));
+                Set_Value("Notification_Hour_Birthday", DateTime.Today.Add(value).ToString("HH:mm", System.Globalization.CultureInfo.InvariantCulture));
             }
         }
         public bool App_Cache_Data_Notification_Anniversary
@@ -654,7 +654,7 @@ namespace PrivaLix.viewmodel
             }
             set
             {
-                Set_Value("Notification_Hour_Anniversary", DateTime.Today.Add(value).ToString("HH:mm"));
+                Set_Value("Notification_Hour_Anniversary", DateTime.Today.Add(value).ToString("HH:mm", System.Globalization.CultureInfo.InvariantCulture));
             }
         }
         public bool App_Cache_Data_Notification_Meme
@@ -695,7 +695,7 @@ namespace PrivaLix.viewmodel
             }
             set
             {
-                Set_Value("Notification_Hour_Meme", DateTime.Today.Add(value).ToString("HH:mm"));
+                Set_Value("Notification_Hour_Meme", DateTime.Today.Add(value).ToString("HH:mm", System.Globalization.CultureInfo.InvariantCulture));
             }
         }
         public bool App_Cache_Data_Notification_Weigh
@@ -735,7 +735,7 @@ namespace PrivaLix.viewmodel
             }
             set
             {
-                Set_Value("Notification_Hour_Weigh", DateTime.Today.Add(value).ToString("HH:mm"));
+                Set_Value("Notification_Hour_Weigh", DateTime.Today.Add(value).ToString("HH:mm", System.Globalization.CultureInfo.InvariantCulture));
             }
         }
         public bool App_Cache_Data_Notification_Motivation
@@ -772,7 +772,7 @@ namespace PrivaLix.viewmodel
             }
             set
             {
-                Set_Value("Notification_Hour_Motivation", DateTime.Today.Add(value).ToString("HH:mm"));
+                Set_Value("Notification_Hour_Motivation", DateTime.Today.Add(value).ToString("HH:mm", System.Globalization.CultureInfo.InvariantCulture));
             }
         }
         public string App_Cache_Data_Mobile_Device_Language
