@@ -1,9 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using EVTEREX.evnetixmodel;
 using EVTEREX.ic_db;
+using EVTEREX.ic_viewmodel;
 using Plugin.FirebasePushNotification;
 using Plugin.LocalNotification;
 using PrivaLix;
@@ -82,6 +86,48 @@ namespace EVTEREX.Tests
             Assert.Equal(Second.Concat(Other).OrderBy(ID => ID), Tray_IDs());
             Assert.All(NotificationCenter.Current.Tray.Where(Entry => Second.Contains(Entry.Request.NotificationId)),
                 Entry => Assert.Equal(10, Entry.Notify_Time.Hour));
+        }
+
+        [Fact]
+        public void A_time_set_in_any_language_and_a_supplement_date_from_its_local_day_on_are_scheduled()
+        {
+            New_Phone();
+            CoreRun.Save<string>("Child_Benefit_End_Number", "3");
+            CoreDB.Insert(new table_pay_date_list { Pay_Date = DateTime.Today.AddDays(10).ToString("yyyy-MM-dd"), Child_Pay_Number = 3 });
+            // Set on the settings page while the app speaks suomi, whose time separator is a dot.
+            FormsFixture.OnMainThread(() =>
+            {
+                CultureInfo Culture = CultureInfo.CurrentCulture;
+                CultureInfo.CurrentCulture = new CultureInfo("fi-FI");
+                try { CoreViewmodel.CoreRun_Instance.App_Cache_Data_Notification_Hour_Child_Benefit = new TimeSpan(7, 45, 0); }
+                finally { CultureInfo.CurrentCulture = Culture; }
+            });
+            Assert.Equal(new TimeSpan(7, 45, 0), CoreViewmodel.CoreRun_Instance.App_Cache_Data_Notification_Hour_Child_Benefit);
+            CoreNotification_Manager.Resync_Type_Notification("Child_Benefit");
+            FormsFixture.OnMainThread(() => { });
+            Assert.Equal(new TimeSpan(7, 45, 0), Assert.Single(NotificationCenter.Current.Tray).Notify_Time.TimeOfDay);
+
+            // A zone whose day differs from UTC's: west of it before noon UTC, east after.
+            string Zone = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", DateTime.UtcNow.Hour < 12 ? "Etc/GMT+12" : "Etc/GMT-14");
+            TimeZoneInfo.ClearCachedData();
+            try
+            {
+                Pagemodel_Holder.Pagemodel_Global_Instance.Child_List_OC = new ObservableCollection<viewmodelChild_List_Row>
+                {
+                    new viewmodelChild_List_Row(new table_child_list { Child_ID = 1, Child_Name = "Ben", Child_Birth_Date = DateTime.Today.AddYears(-5), Child_Supplement_Valid_Remember_DateTime = DateTime.Today }),
+                    new viewmodelChild_List_Row(new table_child_list { Child_ID = 2, Child_Name = "Mia", Child_Birth_Date = DateTime.Today.AddYears(-5), Child_Supplement_Valid_Remember_DateTime = DateTime.Today.AddDays(1) }),
+                };
+                CoreNotification_Manager.Resync_Type_Notification("KGZAlarm");
+                FormsFixture.OnMainThread(() => { });
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", Zone);
+                TimeZoneInfo.ClearCachedData();
+            }
+            int Supplement_ID = Assert.Single(Row_IDs("KGZAlarm"));
+            Assert.Contains("Mia", NotificationCenter.Current.Tray.Single(Entry => Entry.Request.NotificationId == Supplement_ID).Request.Description);
         }
 
         private static void Push(string Action, string Lang, string Blocked_Versions)

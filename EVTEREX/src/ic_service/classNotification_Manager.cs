@@ -105,8 +105,8 @@ namespace EVTEREX.ic_service
 					{
 						viewmodelChild_List_Row CoreChild_List_Row_Here = Child_List_OC_Here[count];
 
-						// Compared with UTC now, while the six month limit below uses local time.
-						if (CoreChild_List_Row_Here.Child_Supplement_Valid_Remember_DateTime > CoreClock.DateTimeNow(CoreClock.Clock_Format_UTC))
+						// Compared with local now, as the six month limit below.
+						if (CoreChild_List_Row_Here.Child_Supplement_Valid_Remember_DateTime > CoreClock.DateTimeNow(CoreClock.Clock_Format_Local))
 						{
 							CoreLog.debug("SyncNotification Resync add KGZAlarm to notification list " + CoreChild_List_Row_Here.Child_Supplement_Valid_Remember_DateTime.ToString());
 
