@@ -94,8 +94,8 @@ namespace PrivaLix
         }
         public static List<string> CoreDialog_Show_After_List { get; set; } = new List<string>();
         /// <summary>
-        /// The list is never cleared here, so calling this again shows every stored dialog a second
-        /// time; while MainPage is still null the entries are skipped.
+        /// The list is cleared once its dialogs are shown, so calling this again shows each stored
+        /// dialog only once; while MainPage is still null the entries are kept for a later call.
         /// </summary>
         public async static void Show_Stored_Dialog()
         {
@@ -109,6 +109,7 @@ namespace PrivaLix
                     });
                 }
             }
+            if (Application.Current.MainPage != null) { CoreDialog_Show_After_List.Clear(); }
         }
 
     }
