@@ -234,6 +234,36 @@ namespace EVTEREX.Tests
         }
 
         [Fact]
+        public void Saving_the_profile_keeps_the_entered_mail_and_a_picture_change_of_another_phone()
+        {
+            // A dialog stored before there was a main page shows at the next start only.
+            CoreAlert.CoreDialog_Show_After_List.Add("Stored advice");
+            Tap(() => CoreMaster.MainPageStarted());
+            Tap(() => CoreMaster.MainPageStarted());
+            Assert.Single(Alerts, "Stored advice");
+
+            Register("eva", "secret1");
+            var Edit = Pagemodel_CoreHolder.Pagemodel_User_Self_Edit_Instance;
+            CorePictureHelper.SaveByte("Picture_New_3.png", new byte[] { 1, 2, 3 });
+            Tap(() =>
+            {
+                Edit.User_Picture_CorePictureHelper.Picture_New = "Picture_New_3.png";
+                Edit.User_Data_Change_Command.Execute(null);
+            });
+            // Another phone removed the picture; the sync brings that here.
+            Wait_Until_No_Sync_Runs();
+            Server.Change(d => d.User_List.Single(u => u.User_Login == "eva").System_App_Cache_List["Login_Cache_User_Picture_Path_Local"] = "");
+            DependencyService.Get<PrivaLix.interfaces.IUser_Manager>().Sync_User_Data(true);
+            Tap(() =>
+            {
+                Edit.User_Mail_Entry = "eva@example.net";
+                Edit.User_Data_Change_Command.Execute(null);
+                Assert.Equal("eva@example.net", Edit.User_Mail_Entry);
+            });
+            Assert.Equal("", (string)Server_User("eva").System_App_Cache_List["Login_Cache_User_Picture_Path_Local"]);
+        }
+
+        [Fact]
         public void A_picked_picture_is_cropped_square_and_saved_as_the_users_picture()
         {
             Register("dora", "secret1");

@@ -52,8 +52,8 @@ namespace PrivaLix.pagemodel
 		ImageSource app_Icon_ImageSource = null;
 
 		/// <summary>
-		/// Built once with the cached local picture path at construction; a later change to that
-		/// cache key does not reach this helper.
+		/// Built again from the cached local picture path by Read_Or_Reset_From_App_Cache, so a
+		/// later change to that cache key reaches this helper.
 		/// </summary>
 		public CorePictureHelper User_Picture_CorePictureHelper = new CorePictureHelper(CoreRun.Get<string>("Login_Cache_User_Picture_Path_Local"));
 
@@ -85,6 +85,7 @@ namespace PrivaLix.pagemodel
 
 		public void Read_Or_Reset_From_App_Cache()
 		{
+			User_Picture_CorePictureHelper = new CorePictureHelper(CoreRun.Get<string>("Login_Cache_User_Picture_Path_Local"));
 			if (CorePreferences.ContainsKey("Login_Cache_User_Mail"))
 			{
 				User_Mail_Entry = CoreRun.Get<string>("Login_Cache_User_Mail");
@@ -189,8 +190,9 @@ namespace PrivaLix.pagemodel
 					try
 					{
 						// The picture is saved and its name cached before the request, so the
-						// server receives the new local path.
+						// server receives the new local path; the entered mail is cached too.
 						CoreRun.Save<string>("Login_Cache_User_Picture_Path_Local", User_Picture_CorePictureHelper.Save_Image_And_Return_Name("user_pic", CoreRun.Get<int>("User_ID"), "user_pic", "User_Pic_"));
+						CoreRun.Save<string>("Login_Cache_User_Mail", User_Mail_Entry);
 
 						Dictionary<string, string> data = new Dictionary<string, string>();
 						data.Add("page", "user_data_edit");
