@@ -61,6 +61,13 @@ namespace PrivaLix.page
             catch (Exception e) { CoreExceptionHandler.SentryCoreB7Exception(e); }
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            // CoreMenu keeps this page, so a log-in made since it was built shows on each return.
+            Refresh_View();
+        }
+
         public void Refresh_View()
         {
             // A stored User_ID above zero counts as signed in; zero or a negative value shows the
