@@ -33,6 +33,10 @@ namespace PrivaLix.page {
         
         protected override void OnDisappearing() {
             base.OnDisappearing();
+            // No longer the main page: layer navigation goes to the page that replaced it.
+            if (Application.Current.MainPage != this && CoreViewmodel.CoreNavigation_Instance.FlyoutPage_Navigation == this) {
+                CoreViewmodel.CoreNavigation_Instance.FlyoutPage_Navigation = null;
+            }
         }
     }
 }
