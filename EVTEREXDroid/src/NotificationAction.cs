@@ -53,7 +53,7 @@ namespace EVTEREX.Droid
 
         /// <summary>
         /// All keys are optional. Only the two actions below produce a notification; any other
-        /// action, or an empty title, shows nothing.
+        /// action, or an empty title outside the child-benefit case, shows nothing.
         /// </summary>
         public static void Notification_Recieved(Dictionary<string, object> Notification_Intent_Data)
         {
@@ -78,9 +78,9 @@ namespace EVTEREX.Droid
                     if (payload.ContainsKey("Version")) { version = payload["Version"].ToString(); }
                 }
                 CoreLog.debug($"classNotification Firebase Received title {title} content {message} action {action}");
-                // An empty title suppresses even the child-benefit case, whose title is replaced
-                // anyway.
-                if (title != "")
+                // An empty title shows nothing, except in the child-benefit case, whose title is
+                // replaced anyway.
+                if (title != "" || action == "Notify_Child_Benefit")
                 {
                     bool show = false;
                     CoreLog.debug($"classNotification Firebase title: {title}");

@@ -345,6 +345,10 @@ namespace EVTEREX.Tests
             // The library's own actions come first; Notify_Just_Show is shown by it as sent.
             Phone.Run("push data={\"title\":\"Hello\",\"message\":\"Just shown\",\"payload\":{\"Action\":\"Notify_Just_Show\"}}");
             Assert.Contains("Hello — Just shown", Phone.Run("notifications"));
+            // The child-benefit push brings its own title, so a blank one is shown too.
+            int Transferred = Regex.Matches(Phone.Run("notifications"), "Child benefit transferred").Count;
+            Phone.Run("push data={\"title\":\"\",\"message\":\"\",\"payload\":{\"Action\":\"Notify_Child_Benefit\"}}");
+            Assert.Equal(Transferred + 1, Regex.Matches(Phone.Run("notifications"), "Child benefit transferred").Count);
 
             System.Threading.Tasks.Task<string> Crop = PrivaLix.DorroVo.CropperEvents.Instance.Wait_For_Result();
             var Result = new Android.Content.Intent().PutExtra(TheArtOfDev.Edmodo.Cropper.CropImage.CropImageExtraResult, "file:///pictures/crop_photo.png");
