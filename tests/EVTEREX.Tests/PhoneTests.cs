@@ -295,6 +295,47 @@ namespace EVTEREX.Tests
         }
     }
 
+    [Collection("Forms")]
+    public class PhoneAccountTests : PhoneTest
+    {
+        [Fact]
+        public void The_account_page_follows_the_log_in_and_the_first_starts_login_closes_after_it()
+        {
+            Phone Phone = Open(PhoneApp.Start_With_Digit("5"));
+            Phone.Menu("Settings");
+            Phone.Run("tap User account");
+            Phone.Run("tap Log in");
+            Phone.Run("tap Register for free");
+            Phone.Run("type 1 carl");
+            Phone.Run("type 2 secret1");
+            // The form's model is shared, so its terms switch may be on from an earlier account.
+            if (Phone.Run("type 3 carl@example.org").Contains("[4] Switch: off"))
+            {
+                Phone.Run("toggle 4");
+            }
+            Assert.Contains("[ Log out ]", Phone.Run("tap Create account now"));
+
+            // Logged out, the digit is gone: after a language change the first start is back.
+            Phone.Run("tap Log out");
+            Phone.Run("back");
+            Phone.Run("tap General");
+            Phone.Run("tap 2");
+            try
+            {
+                Phone.Run("tap Deutsch");
+                Assert.Contains("on top: layerUser_Login_Form", Phone.Run("tap Ich habe schon ein Konto"));
+                Phone.Run("type 3 carl");
+                Phone.Run("type 4 secret1");
+                Assert.DoesNotContain("on top:", Phone.Run("tap Jetzt anmelden"));
+            }
+            finally
+            {
+                // The app's language outlives this phone; the next phones speak English.
+                CoreRun.Language_Change("en").Wait();
+            }
+        }
+    }
+
     /// <summary>One phone for all the menu's pages.</summary>
     public sealed class MenuPhone : IDisposable
     {

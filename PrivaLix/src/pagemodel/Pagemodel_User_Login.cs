@@ -77,8 +77,8 @@ namespace PrivaLix.pagemodel {
         }
 
         /// <summary>
-        /// User_Login runs synchronously on the calling thread. Only the removal of the screen is
-        /// posted to the main thread.
+        /// User_Login runs synchronously on the calling thread. Only the removal of the screen and
+        /// of the first start's login layer is posted to the main thread.
         /// </summary>
         public ICommand User_Login_Command => new Command(() => {
             try {
@@ -88,6 +88,9 @@ namespace PrivaLix.pagemodel {
                     // left to User_Login.
                     if (User_Login_Status) {
                         CoreMenu.Remove("menu_user_login");
+                        if (CoreViewmodel.CoreLayerNavigation_Instance.LayerStack.TryGetValue(typeof(PrivaLix.layer.layerUser_Login_Form).ToString(), out var Login_Form)) {
+                            CoreViewmodel.CoreLayerNavigation_Instance.Close(Login_Form);
+                        }
                     }
                 });
             } catch (Exception ex) { CoreExceptionHandler.SentryCoreB7Exception(ex); }
