@@ -29,7 +29,6 @@ namespace EVTEREX.evnetix
             try
             {
                 InitializeComponent();
-                CoreRun.Call_Stats("New_Documents_Page");
 
                 // Ads
                 if (CoreRun.Get<bool>("Ads_Allowed_Show"))
@@ -61,7 +60,7 @@ namespace EVTEREX.evnetix
             {
                 CoreExceptionHandler.SentryException(ex);
             }
-            CorePerformance.Track("pageDocuments", false);
+            CorePerformance.Track("pageContactInfo", false);
         }
 
         void Ad_List_PropertyChanged(object sender, EventArgs e)
