@@ -52,10 +52,10 @@ namespace PrivaLix.pagemodel
 		ImageSource app_Icon_ImageSource = null;
 
 		/// <summary>
-		/// Built again from the cached local picture path by Read_Or_Reset_From_App_Cache, so a
-		/// later change to that cache key reaches this helper.
+		/// Built from the cached local picture path by Read_Or_Reset_From_App_Cache, which the
+		/// constructor calls, so a later change to that cache key reaches this helper.
 		/// </summary>
-		public CorePictureHelper User_Picture_CorePictureHelper = new CorePictureHelper(CoreRun.Get<string>("Login_Cache_User_Picture_Path_Local"));
+		public CorePictureHelper User_Picture_CorePictureHelper;
 
 		string user_Mail_Entry = "";
 		string user_PasswortOld_Entry = "";
