@@ -229,9 +229,7 @@ namespace PrivaLix
         public static bool checkMonthsDiffs(DateTime DateTime_End, int Clock_Format_Requested, int MonthsDiff)
         {
             if (DateTime_End == DateTime.MinValue) { return true; }
-            // Because a past date is negative here, this becomes true only when DateTime_End lies
-            // MonthsDiff or more months in the future.
-            if (CoreClock.getMonthsDiffs(DateTime_End, Clock_Format_Requested) >= System.Convert.ToInt32(MonthsDiff)) { return true; }
+            if (-CoreClock.getMonthsDiffs(DateTime_End, Clock_Format_Requested) >= System.Convert.ToInt32(MonthsDiff)) { return true; }
             return false;
         }
             #endregion

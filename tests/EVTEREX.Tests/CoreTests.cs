@@ -94,6 +94,8 @@ namespace EVTEREX.Tests
         {
             Assert.Equal(2, CoreClock.getDaysDiffs(new DateTime(2024, 2, 28), new DateTime(2024, 3, 1), CoreClock.Clock_Format_Local));
             Assert.Equal(1, CoreClock.getDaysDiffs(new DateTime(2023, 2, 28), new DateTime(2023, 3, 1), CoreClock.Clock_Format_Local));
+            Assert.True(CoreClock.checkMonthsDiffs(DateTime.Now.AddMonths(-3), CoreClock.Clock_Format_Local, 3));
+            Assert.False(CoreClock.checkMonthsDiffs(DateTime.Now.AddMonths(3), CoreClock.Clock_Format_Local, 3));
 
             DateTime Today = DateTime.Today;
             Assert.Equal(30, CoreClock.getAge(Today.AddYears(-30), CoreClock.Clock_Format_Local));
